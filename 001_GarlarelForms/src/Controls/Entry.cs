@@ -1,0 +1,99 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Garlarel.Forms.Extensions;
+using Garlarel.Forms.Enums;
+
+
+namespace Garlarel.Forms.Controls
+{
+    public class Entry : Xamarin.Forms.Entry
+    {
+        /// <summary>
+        /// Every instance uses these defaults until a value is set or bound: light gray border,
+        /// width 2, padding 5, no icon, icon at start, line border.
+        /// </summary>
+        public static readonly BindableProperty BorderColorProperty =
+			BindableProperty.Create("BorderColor",typeof(Color),typeof(Entry),Color.LightGray);
+        public static readonly BindableProperty BorderWidthProperty =
+			BindableProperty.Create("BorderWidth",typeof(int),typeof(Entry),2);
+        public static readonly BindableProperty PaddingProperty =
+			BindableProperty.Create("Padding",typeof(int),typeof(Entry),5);
+		public static readonly BindableProperty IconProperty =
+			BindableProperty.Create("Icon", typeof(ImageSource), typeof(Entry), null);
+		public static readonly BindableProperty IconSizeProperty =
+			BindableProperty.Create("IconSize", typeof(int), typeof(Entry), null);
+		public static readonly BindableProperty IconHorizontalAlignmentProperty =
+			BindableProperty.Create("IconHorizontalAlignment", typeof(IconHorizontalAlignment), typeof(Entry), IconHorizontalAlignment.Start);
+		public static readonly BindableProperty BorderStyleProperty =
+			BindableProperty.Create("BorderStyle", typeof(BorderStyle), typeof(Entry), BorderStyle.Line);
+		/// <summary>
+		/// Autocorrect is off unless it is turned on.
+		/// </summary>
+		public static readonly BindableProperty IsAutoCorrectEnabledProperty =
+			BindableProperty.Create("IsAutoCorrectEnabled", typeof(bool), typeof(Entry), false);
+		/// <summary>
+		/// CustomKeyboardType is this library's enum and stands beside the Keyboard property
+		/// inherited from Entry; Default is the zero value.
+		/// </summary>
+		public static readonly BindableProperty CustomKeyboardTypeProperty =
+			BindableProperty.Create("CustomKeyboardType", typeof(KeyboardType), typeof(Entry), KeyboardType.Default);
+	
+        public Entry()
+        {
+        }
+
+        /// <summary>
+        /// Each property only reads and writes the bindable store, so values set in code and values
+        /// set by a binding share one slot and raise the same change notifications.
+        /// </summary>
+        public Xamarin.Forms.Color BorderColor {
+			get { return (Color)GetValue (BorderColorProperty); }
+			set { SetValue (BorderColorProperty, value); }
+		}
+
+		public int BorderWidth {
+			get { return (int)GetValue (BorderWidthProperty); }
+			set { SetValue (BorderWidthProperty, value); }
+		}
+
+		public int Padding {
+			get { return (int)GetValue (PaddingProperty); }
+			set { SetValue (PaddingProperty, value); }
+		}
+
+		public Xamarin.Forms.ImageSource Icon {
+			get { return (ImageSource)GetValue (IconProperty); }
+			set { SetValue (IconProperty, value); }
+		}
+
+		public int IconSize {
+			get { return (int)GetValue (IconSizeProperty); }
+			set { SetValue (IconSizeProperty, value); }
+		}
+
+		public IconHorizontalAlignment IconHorizontalAlignment {
+			get { return (IconHorizontalAlignment)GetValue (IconHorizontalAlignmentProperty); }
+			set { SetValue (IconHorizontalAlignmentProperty, value); }
+		}
+
+		public BorderStyle BorderStyle {
+			get { return (BorderStyle)GetValue (BorderStyleProperty); }
+			set { SetValue (BorderStyleProperty, value); }
+		}
+
+		public bool IsAutoCorrectEnabled {
+			get { return (bool)GetValue (IsAutoCorrectEnabledProperty); }
+			set { SetValue (IsAutoCorrectEnabledProperty, value); }
+		}
+
+		/// <summary>
+		/// Only Default and TelephoneCustom exist, so other layouts come through the inherited
+		/// Keyboard property.
+		/// </summary>
+		public KeyboardType CustomKeyboardType {
+			get { return (KeyboardType)GetValue (CustomKeyboardTypeProperty); }
+			set { SetValue (CustomKeyboardTypeProperty, value); }
+		}
+    }
+    
+}

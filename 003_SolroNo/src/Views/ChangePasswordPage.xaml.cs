@@ -1,0 +1,15 @@
+using Xamarin.Forms.Xaml;
+using SolroNo.Core.ViewModels;
+
+namespace SolroNo.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ChangePasswordPage : BasePage
+    {
+        public ChangePasswordPage() : base()
+        {
+            // Loads the compiled XAML; fields, focus chaining and submit bindings come from it.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Xamarin.Forms.Xaml;
+
+namespace SolroNo.Views
+{
+    [XamlFilePath("Views/ProfilePage.xaml")]
+    public partial class ProfilePage : BasePage
+    {
+        /// <summary>
+        /// Layout and bindings live in ProfilePage.xaml; this class only loads them.
+        /// </summary>
+        public ProfilePage()
+		{
+			// Must run first, before anything touches XAML-defined elements.
+			InitializeComponent();
+        }
+    }
+}
