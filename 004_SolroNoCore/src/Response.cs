@@ -19,6 +19,47 @@ namespace SolroNo.Core
         public long Count { get; set; }
     }
 
+    /// <summary>
+    /// The state every reply carries: success, the failure message and the validation errors.
+    /// A reply read from {} is a success with no errors.
+    /// </summary>
+    public class Response
+    {
+        public bool IsSuccess { get; set; } = true;
+        public string ErrorMessage { get; set; }
+        public List<ValidationError> ValidationErrors { get; set; } = new List<ValidationError>();
+
+        /// <summary>
+        /// Takes over the state of another reply; with a property, each copied error is put under it.
+        /// </summary>
+        protected void CopyState(Response response, string property = null)
+        {
+            IsSuccess = response.IsSuccess;
+            ErrorMessage = response.ErrorMessage;
+            foreach (var error in response.ValidationErrors)
+            {
+                ValidationErrors.Add(new ValidationError
+                {
+                    Property = property == null ? error.Property : property + "." + error.Property,
+                    Message = error.Message,
+                    FriendlyMessage = error.FriendlyMessage
+                });
+            }
+        }
+
+        protected void SetFailState(string errorMessage)
+        {
+            IsSuccess = false;
+            ErrorMessage = errorMessage;
+        }
+
+        protected void SetValidationError(string property, string message, string friendlyMessage)
+        {
+            IsSuccess = false;
+            ValidationErrors.Add(new ValidationError { Property = property, Message = message, FriendlyMessage = friendlyMessage });
+        }
+    }
+
     public class Response<T> : Response
     {
         public T Data { get; set; }

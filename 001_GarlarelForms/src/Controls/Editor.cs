@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Garlarel.Forms.Extensions;
 using Garlarel.Forms.Enums;
 
 namespace Garlarel.Forms.Controls

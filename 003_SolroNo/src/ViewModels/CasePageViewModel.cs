@@ -9,7 +9,7 @@ using SolroNo.Extensions;
 using SolroNo.Core.Command;
 using SolroNo.Models;
 using SolroNo.Services;
-using static SolroNo.Core.Constants;
+using SolroNo.Core.Constants;
 using Xamarin.Forms.Internals;
 using Xamarin.Essentials;
 
@@ -203,7 +203,7 @@ namespace SolroNo.ViewModels
 
                     CurrentCase = @case;
                     CurrentCase.IsFavorite = CurrentCase.IsFlagged;
-                    logService.Log(LogType.Case_Learn_More, @case.Id).FireAndForget();
+                    logService.Log(LogType.Case, @case.Id).FireAndForget();
                 }
 
                 if (parameters.ContainsKey("fromFavorites"))

@@ -310,7 +310,7 @@ namespace SolroNo.ViewModels
 				return;
 			}
 
-			var command = new RegisterCommand
+			var command = new UpdateUserCommand
 			{
 				CompanyName = CompanyName,
 				Designation = CompanyDesignation,

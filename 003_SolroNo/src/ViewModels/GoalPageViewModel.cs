@@ -9,7 +9,7 @@ using SolroNo.Resources;
 using SolroNo.Extensions;
 using SolroNo.Models;
 using SolroNo.Services;
-using static SolroNo.Core.Constants;
+using SolroNo.Core.Constants;
 using Goal = SolroNo.Models.Goal;
 
 namespace SolroNo.ViewModels
@@ -74,7 +74,7 @@ namespace SolroNo.ViewModels
                 var number = (int) parameters["goalNumber"];
                 LoadGoal(number);
 
-                logService.Log(LogType.VIEW, number)
+                logService.Log(LogType.Goal, number)
                     .FireAndForget();
             }
 
