@@ -11,7 +11,7 @@ using Android.Views;
 using Android.Widget;
 using Android.Graphics.Drawables.Shapes;
 using Java.Util;
-using static Garlarel.Forms.Enums;
+using Garlarel.Forms.Enums;
 using Garlarel.Forms.Controls;
 using Android.Views.InputMethods;
 using Android.Text;
@@ -105,7 +105,7 @@ namespace Garlarel.Forms.Android.Renderers
                 int widthIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width).Item2;
 
                 BitmapDrawable drawImage = new BitmapDrawable(this.Resources, Bitmap.CreateScaledBitmap(bitmap, (int)(widthIcon * 1.50), (int)(heightIcon * 1.50), true));
-                if (Element.IconHorizontalAlignment == IconHorizontalAlignment.Right)
+                if (Element.IconHorizontalAlignment == IconHorizontalAlignment.End)
                 {
                     Control.CompoundDrawablePadding = (int)CalculateResolutionScaling(Element.Padding);
                     Control.SetCompoundDrawablesWithIntrinsicBounds(null, null, drawImage, null);

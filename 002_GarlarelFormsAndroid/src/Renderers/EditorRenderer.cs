@@ -12,7 +12,7 @@ using Android.Views;
 using Android.Widget;
 using Android.Graphics.Drawables.Shapes;
 using Java.Util;
-using static Garlarel.Forms.Enums;
+using Garlarel.Forms.Enums;
 using Garlarel.Forms.Controls;
 using Android.Views.InputMethods;
 using Android.Text;
@@ -67,9 +67,9 @@ namespace Garlarel.Forms.Android.Renderers
 
                 gd.Paint.Color = control.BorderColor.ToAndroid();
             }
-            else if (control.BorderStyle == BorderStyle.BorderFree)
+            else if (control.BorderStyle == BorderStyle.None)
             {
-                // Transparent removes the native underline. Styles other than Line and BorderFree
+                // Transparent removes the native underline. Styles other than Line and None
                 // keep the default background.
                 Control.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
             }
@@ -92,17 +92,17 @@ namespace Garlarel.Forms.Android.Renderers
         private void SetReturnKeyType(Controls.Editor control)
         {
             // InputType is replaced, not combined, so any earlier keyboard flags are lost.
-            // LineModes other than Multi and SingleLine keep the defaults.
-            if (control.LineMode == Enums.LineMode.Multi)
+            // LineModes other than Multiple and SingleEmail keep the defaults.
+            if (control.LineMode == Enums.LineMode.Multiple)
             {
                 Control.ImeOptions = ImeAction.Done;
                 Control.InputType = InputTypes.TextFlagCapWords;
                 // Both modes allow up to 100 lines and wrap instead of scrolling sideways.
-                // SingleLine differs only by the email-address input variation.
+                // SingleEmail differs only by the email-address input variation.
                 Control.SetMaxLines(100);
                 Control.SetHorizontallyScrolling(false);
             }
-            else if (control.LineMode == Enums.LineMode.SingleLine)
+            else if (control.LineMode == Enums.LineMode.SingleEmail)
             {
                 Control.ImeOptions = ImeAction.Done;
                 Control.InputType = InputTypes.TextVariationEmailAddress;
@@ -125,7 +125,7 @@ namespace Garlarel.Forms.Android.Renderers
                 // bitmap becomes 30 wide by 60 high.
                 BitmapDrawable drawImage = new BitmapDrawable(this.Resources, Bitmap.CreateScaledBitmap(bitmap, (int)(widthIcon * 1.50), (int)(heightIcon * 1.50), true));
 
-                if (control.IconHorizontalAlignment == IconHorizontalAlignment.Right)
+                if (control.IconHorizontalAlignment == IconHorizontalAlignment.End)
                 {
                     Control.CompoundDrawablePadding = (int)CalculateResolutionScaling(control.Padding);
                     Control.SetCompoundDrawablesWithIntrinsicBounds(null, null, drawImage, null);

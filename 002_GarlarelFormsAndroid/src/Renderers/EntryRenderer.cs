@@ -11,7 +11,7 @@ using Android.Views;
 using Android.Widget;
 using Android.Graphics.Drawables.Shapes;
 using Java.Util;
-using static Garlarel.Forms.Enums;
+using Garlarel.Forms.Enums;
 using Garlarel.Forms.Controls;
 
 [assembly: ExportRenderer(typeof(Xamarin.Forms.Entry), typeof(Garlarel.Forms.Android.Renderers.EntryRenderer))]
@@ -44,6 +44,8 @@ namespace Garlarel.Forms.Android.Renderers
             if (Control != null)
             {
                 Element = e.NewElement as Controls.Entry;
+                // Clears the native underline first, so a line border set below stays the background.
+                Control.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
 
                 // SetIcon is async void and finishes after the lines below, once the image has
                 // loaded.
@@ -52,8 +54,6 @@ namespace Garlarel.Forms.Android.Renderers
                 SetPadding();
 
                 Control.Gravity = GravityFlags.CenterVertical;
-                // Runs after SetBorderStyle, so this background colour is the last one applied.
-                Control.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
             }
         }
         #endregion
@@ -75,7 +75,7 @@ namespace Garlarel.Forms.Android.Renderers
                 int thickneses = (int)(Element.BorderWidth / 3);
                 Element.Margin = new Thickness(Element.Margin.Left + thickneses, Element.Margin.Top, Element.Margin.Right + thickneses, Element.Margin.Bottom);
             }
-            else if (Element.BorderStyle == BorderStyle.BorderFree)
+            else if (Element.BorderStyle == BorderStyle.None)
             {
                 Control.Background = new ColorDrawable(global::Android.Graphics.Color.Transparent);
             }
@@ -100,7 +100,7 @@ namespace Garlarel.Forms.Android.Renderers
                 int widthIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width).Item2;
 
                 BitmapDrawable drawImage = new BitmapDrawable(this.Resources, Bitmap.CreateScaledBitmap(bitmap, (int)(widthIcon * 1.50), (int)(heightIcon * 1.50), true));
-                if (Element.IconHorizontalAlignment == IconHorizontalAlignment.Right)
+                if (Element.IconHorizontalAlignment == IconHorizontalAlignment.End)
                 {
                     Control.CompoundDrawablePadding = (int)CalculateResolutionScaling(Element.Padding);
                     Control.SetCompoundDrawablesWithIntrinsicBounds(null, null, drawImage, null);
