@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using SolroNo.Core.Dto;
+using SolroNo.Core.DTO;
 using SolroNo.Models;
 
 namespace SolroNo.Services

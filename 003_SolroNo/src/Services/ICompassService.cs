@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using SolroNo.Core.Dto;
+using SolroNo.Core.DTO;
 using SolroNo.Models;
 
 namespace SolroNo.Services

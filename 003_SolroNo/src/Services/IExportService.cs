@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using SolroNo.Core.Dto;
+using SolroNo.Core.DTO;
 using SolroNo.Models;
 
 namespace SolroNo.Services

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using SolroNo.Core.Constants;
-using SolroNo.Core.Dto;
+using SolroNo.Core.DTO;
 
 namespace SolroNo.Services
 {

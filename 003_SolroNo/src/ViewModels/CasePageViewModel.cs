@@ -12,6 +12,7 @@ using SolroNo.Services;
 using SolroNo.Core.Constants;
 using Xamarin.Forms.Internals;
 using Xamarin.Essentials;
+using NavigationMode = Prism.Navigation.NavigationMode;
 
 namespace SolroNo.ViewModels
 {

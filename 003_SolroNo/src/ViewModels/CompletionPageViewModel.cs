@@ -7,6 +7,7 @@ using SolroNo.Models;
 using SolroNo.Resources;
 using SolroNo.Services;
 using Xamarin.Essentials;
+using NavigationMode = Prism.Navigation.NavigationMode;
 using Xamarin.Forms;
 
 namespace SolroNo.ViewModels

@@ -10,6 +10,7 @@ using SolroNo.Helpers;
 using SolroNo.Models;
 using SolroNo.Services;
 using Xamarin.Essentials;
+using NavigationMode = Prism.Navigation.NavigationMode;
 
 namespace SolroNo.ViewModels
 {

@@ -5,13 +5,12 @@ using System;
 using SolroNo.Models;
 using SolroNo.Resources;
 using SolroNo.Services;
-using SolroNo.Services.Logs;
 using Xamarin.Essentials;
+using NavigationMode = Prism.Navigation.NavigationMode;
 using Xamarin.Forms;
 using Prism.Commands;
 using Prism.Navigation;
 using SolroNo.Views;
-using SolroNo.Dependencies;
 using Prism.Services;
 
 namespace SolroNo.ViewModels

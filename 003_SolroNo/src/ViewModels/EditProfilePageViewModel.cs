@@ -6,6 +6,7 @@ using SolroNo.Models;
 using SolroNo.Resources;
 using SolroNo.Services;
 using Xamarin.Essentials;
+using NavigationMode = Prism.Navigation.NavigationMode;
 
 namespace SolroNo.ViewModels {
     public class EditProfilePageViewModel : ViewModelBase {

@@ -326,7 +326,7 @@ namespace SolroNo.ViewModels
                 return false;
             }
 
-            if (!email.IsEmailValid())
+            if (!EmailValidator.IsEmailValid(email))
             {
                 popupDialogService.PromptAsync(Strings.IncorrectFields, $"{Strings.EmailInvalid}");
                 return false;

@@ -11,6 +11,7 @@ using SolroNo.Models;
 using SolroNo.Services;
 using System.Linq;
 using Xamarin.Essentials;
+using NavigationMode = Prism.Navigation.NavigationMode;
 using Xamarin.Forms;
 using SolroNo.Resources;
 

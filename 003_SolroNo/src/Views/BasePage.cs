@@ -31,8 +31,8 @@ namespace SolroNo.Views
         {
             // Keeps content clear of notches and the home indicator on iOS; older iOS versions
             // fall back to the manual padding below.
-            this.SetUseSafeArea(true);
-            NavigationPage.SetHasNavigationBar(this, false);
+            On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(true);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
 
             // The major version is the text before the first dot, so "10.3.1" gives 10; a version
             // string without a leading integer makes int.Parse throw here.

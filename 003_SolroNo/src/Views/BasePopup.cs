@@ -20,7 +20,7 @@ namespace SolroNo.Views
 
         public BasePopup()
         {
-            this.SetUseSafeArea(true);
+            On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(true);
             // A 0.95 alpha lets the page underneath show faintly through the popup.
             this.BackgroundColor = Colors.BackgroundColor.MultiplyAlpha(0.95d);
         }

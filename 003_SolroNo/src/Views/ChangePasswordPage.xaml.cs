@@ -1,5 +1,4 @@
 using Xamarin.Forms.Xaml;
-using SolroNo.Core.ViewModels;
 
 namespace SolroNo.Views
 {

@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SolroNo.Views
 {
-    [XamlFilePath("Views/ProfilePage.xaml")]
     public partial class ProfilePage : BasePage
     {
         /// <summary>

@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using SolroNo.Core.DTO;
-using SolroNo.Core.Request;
 using SolroNo.Models;
 using Newtonsoft.Json;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using SolroNo.Core.Request;
 using SolroNo.Models;
 using Xamarin.Essentials;
 

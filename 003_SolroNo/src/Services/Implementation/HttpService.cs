@@ -23,7 +23,7 @@ namespace SolroNo.Services.Implementation
     /// </summary>
     public class HttpService : IHttpService
     {
-        private const string ApiUrl = "https://goals-api.example/api/";
+        private readonly string ApiUrl = Environment.GetEnvironmentVariable("SOLRONO_API_URL") ?? "https://goals-api.example/api/";
         public int RetryCount { get; set; } = 3;
         private readonly HttpClient httpClient = new HttpClient(new Interceptor());
         private readonly JsonSerializer serializer = new JsonSerializer();

@@ -15,7 +15,7 @@ namespace SolroNo.Services.Implementation
         {
             this.httpService = httpService;
         }
-        public async Task<bool> Log(Constants.LogType type, long referenceId)
+        public async Task<bool> Log(Core.Constants.LogType type, long referenceId)
         {
             var command = new AddLogCommand()
             {

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using SolroNo.Core.DTO;
 using SolroNo.Models;
+using SolroNo.Core;
 
 namespace SolroNo.Services.Implementation
 {
