@@ -131,19 +131,19 @@ namespace SolroNo.Tests
         {
             Assert.Equal("Invalid email.", Errors.InvalidEmail);
             Assert.Equal(Errors.InvalidLogin,
-                Helpers.CulturedString<Errors>(LanguageType.Danish, "InvalidLogin", "SolroNo.Core.Resources.Errors"));
+                Core.Extensions.Helpers.CulturedString<Errors>(LanguageType.Danish, "InvalidLogin", "SolroNo.Core.Resources.Errors"));
             Assert.Contains("{0}", EmailTemplates.ForgotPasswordEmailMessage);
         }
 
         [Fact]
         public void RandomsGenerateTheLengthFromTheCandidates()
         {
-            var code = Randoms.Generate(Helpers.RandomCandidates.NUM, 200);
+            var code = Randoms.Generate(Core.Extensions.Helpers.RandomCandidates.NUM, 200);
             Assert.Equal(200, code.Length);
-            Assert.All(code, c => Assert.Contains(c, Helpers.RandomCandidates.NUM));
+            Assert.All(code, c => Assert.Contains(c, Core.Extensions.Helpers.RandomCandidates.NUM));
             Assert.Equal(10, code.Distinct().Count());
             Assert.Equal("", Randoms.Generate("a", 5));
-            Assert.Equal("", Randoms.Generate(Helpers.RandomCandidates.ALPHA, 0));
+            Assert.Equal("", Randoms.Generate(Core.Extensions.Helpers.RandomCandidates.ALPHA, 0));
         }
 
         [Theory]

@@ -13,11 +13,12 @@ using Android.Widget;
 using Garlarel.Forms.Android.Renderers;
 using Garlarel.Forms.Enums;
 using SkiaSharp;
+using SolroNo.Host;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
 using AColor = Android.Graphics.Color;
-using Controls = Garlarel.Forms.Controls;
+using Bordered = Garlarel.Forms.Controls;
 
 namespace SolroNo.Tests
 {
@@ -32,7 +33,7 @@ namespace SolroNo.Tests
         public void EntryDrawsLineBorderPaddingAndIconAtStart()
         {
             StartApp(400, 800);
-            var entry = new Controls.Entry { BorderColor = Color.Red, BorderWidth = 2, Padding = 10, IconSize = 20, Icon = Icon(16, 24) };
+            var entry = new Bordered.Entry { BorderColor = Color.Red, BorderWidth = 2, Padding = 10, IconSize = 20, Icon = Icon(16, 24) };
             var control = Render(new EntryRenderer(new Context()), entry);
 
             // Ratio 2: stroke 2*2.75*2, padding (int)((10+3.5)*2*1.35) on both sides.
@@ -56,7 +57,7 @@ namespace SolroNo.Tests
         public void EditorSetsMarginsPaddingAndIconAtEnd()
         {
             StartApp(750, 500);
-            var editor = new Controls.Editor { BorderColor = Color.Blue, Padding = 6, IconSize = 20, Icon = Icon(20, 20), IconHorizontalAlignment = IconHorizontalAlignment.End };
+            var editor = new Bordered.Editor { BorderColor = Color.Blue, Padding = 6, IconSize = 20, Icon = Icon(20, 20), IconHorizontalAlignment = IconHorizontalAlignment.End };
             var renderer = new EditorRenderer(new Context());
             var control = Render(renderer, editor);
 
@@ -80,7 +81,7 @@ namespace SolroNo.Tests
         public void DatePickerDrawsLineBorderWidensMarginAndPlacesIcon()
         {
             StartApp(900, 600);
-            var picker = new Controls.DatePicker { BorderColor = Color.FromRgb(0, 255, 0), BorderWidth = 3, Padding = 4, Icon = Icon(20, 20) };
+            var picker = new Bordered.DatePicker { BorderColor = Color.FromRgb(0, 255, 0), BorderWidth = 3, Padding = 4, Icon = Icon(20, 20) };
             var control = Render(new DatePickerRenderer(new Context()), picker);
 
             var border = Assert.IsType<ShapeDrawable>(control.Background);
@@ -99,8 +100,8 @@ namespace SolroNo.Tests
         public void NoneBorderGivesTransparentBackground()
         {
             StartApp(400, 800);
-            var entry = Render(new EntryRenderer(new Context()), new Controls.Entry { BorderStyle = BorderStyle.None });
-            var editor = Render(new EditorRenderer(new Context()), new Controls.Editor { BorderStyle = BorderStyle.None });
+            var entry = Render(new EntryRenderer(new Context()), new Bordered.Entry { BorderStyle = BorderStyle.None });
+            var editor = Render(new EditorRenderer(new Context()), new Bordered.Editor { BorderStyle = BorderStyle.None });
 
             Assert.Equal(AColor.Transparent, Assert.IsType<ColorDrawable>(entry.Background).Color);
             Assert.Equal(AColor.Transparent, Assert.IsType<ColorDrawable>(editor.Background).Color);
@@ -112,7 +113,7 @@ namespace SolroNo.Tests
             StartApp(400, 800);
             (ImeAction, InputTypes, int, bool) Keyboard(LineMode mode)
             {
-                var control = Render(new EditorRenderer(new Context()), new Controls.Editor { LineMode = mode });
+                var control = Render(new EditorRenderer(new Context()), new Bordered.Editor { LineMode = mode });
                 return (control.ImeOptions, control.InputType, control.MaxLines, control.HorizontallyScrolling);
             }
             var untouched = new Xamarin.Forms.Platform.Android.FormsEditText(new Context());
@@ -126,8 +127,8 @@ namespace SolroNo.Tests
         public void ZeroPaddingIsSkippedByTheDatePickerOnly()
         {
             StartApp(400, 800);
-            var picker = Render(new DatePickerRenderer(new Context()), new Controls.DatePicker { Padding = 0, BorderWidth = 2 });
-            var entry = Render(new EntryRenderer(new Context()), new Controls.Entry { Padding = 0, BorderWidth = 2 });
+            var picker = Render(new DatePickerRenderer(new Context()), new Bordered.DatePicker { Padding = 0, BorderWidth = 2 });
+            var entry = Render(new EntryRenderer(new Context()), new Bordered.Entry { Padding = 0, BorderWidth = 2 });
 
             Assert.Equal((0, 0, 0, 0), Padding(picker));
             // The entry still pads for its border: (int)(3.5*2*1.35) on each side.
@@ -169,42 +170,11 @@ namespace SolroNo.Tests
         /// </summary>
         static void StartApp(double width, double height)
         {
-            Device.PlatformServices = new PlatformServices();
-            DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
+            Device.PlatformServices = new PhonePlatform();
+            DependencyService.Register<ISystemResourcesProvider, PhonePlatform.SystemResources>();
             var page = new ContentPage();
             new Application { MainPage = page };
             page.Layout(new Rectangle(0, 0, width, height));
-        }
-
-        class SystemResourcesProvider : ISystemResourcesProvider
-        {
-            public IResourceDictionary GetSystemResources()
-            {
-                return new ResourceDictionary();
-            }
-        }
-
-        /// <summary>
-        /// What Xamarin.Forms asks of the platform to make an Application: it says Android.
-        /// </summary>
-        class PlatformServices : IPlatformServices
-        {
-            public bool IsInvokeRequired => throw new NotSupportedException();
-            public OSAppTheme RequestedTheme => OSAppTheme.Unspecified;
-            public string RuntimePlatform => Device.Android;
-            public void BeginInvokeOnMainThread(Action action) => throw new NotSupportedException();
-            public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
-            public Ticker CreateTicker() => throw new NotSupportedException();
-            public string GetHash(string input) => throw new NotSupportedException();
-            public string GetMD5Hash(string input) => throw new NotSupportedException();
-            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => throw new NotSupportedException();
-            public Color GetNamedColor(string name) => throw new NotSupportedException();
-            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
-            public void OpenUriAction(Uri uri) => throw new NotSupportedException();
-            public void StartTimer(TimeSpan interval, Func<bool> callback) => throw new NotSupportedException();
-            public void QuitApplication() => throw new NotSupportedException();
-            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => throw new NotSupportedException();
         }
     }
 }

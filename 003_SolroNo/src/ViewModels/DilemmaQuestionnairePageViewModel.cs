@@ -82,11 +82,8 @@ namespace SolroNo.ViewModels
         {
             base.OnNavigatingTo(parameters);
 
-            // Setup runs only when returning to this page with back navigation. Any other
-            // navigation mode leaves the lists as they were.
-            if (parameters.GetNavigationMode() != NavigationMode.Back)
-                return;
-
+            // Setup runs on every arrival: the start page opens this page with a New navigation
+            // carrying the subjects, and coming back runs it again.
             LoadCaseList();
             Goals = GenerateGoals();
 

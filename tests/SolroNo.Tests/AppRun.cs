@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using SolroNo.Api;
+using SolroNo.Host;
+using Xunit;
+
+namespace SolroNo.Tests
+{
+    [CollectionDefinition("XamarinForms", DisableParallelization = true)]
+    public class XamarinFormsCollection
+    {
+    }
+
+    /// <summary>
+    /// Starts what the program starts: the backend stand-in on a free loopback port, the app
+    /// pointed at it through SOLRONO_API_URL with a data folder of its own, on the phone.
+    /// </summary>
+    public sealed class AppRun : IAsyncDisposable
+    {
+        private readonly string data = Directory.CreateTempSubdirectory("solrono").FullName;
+
+        public WebApplication Api { get; private set; }
+
+        public ApiStore Store => Api.Services.GetRequiredService<ApiStore>();
+
+        public Phone Phone { get; private set; }
+
+        public static async Task<AppRun> StartAsync()
+        {
+            var run = new AppRun();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            run.Api = ApiServer.Start(url);
+            Environment.SetEnvironmentVariable("SOLRONO_API_URL", url + "/api/");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", run.data);
+            run.Phone = await Phone.StartAsync();
+            return run;
+        }
+
+        public Task<Screen> Screen() => Phone.ShowAsync();
+
+        public async Task<Screen> Tap(string text)
+        {
+            var screen = await Phone.ShowAsync();
+            await Phone.TapAsync(screen.Items.IndexOf(screen.Find(text)) + 1);
+            return await Phone.ShowAsync();
+        }
+
+        public async Task Type(string placeholder, string text)
+        {
+            var screen = await Phone.ShowAsync();
+            await Phone.TypeAsync(screen.Items.IndexOf(screen.Find("[" + placeholder)) + 1, text);
+        }
+
+        /// <summary>
+        /// Waits until the page on top is the named one and shows the given text, and gives its screen.
+        /// </summary>
+        public async Task<Screen> WaitFor(string page, string text = "")
+        {
+            var shown = await Phone.WaitForAsync(() =>
+            {
+                var screen = SolroNo.Host.Screen.Of(Phone.TopPage);
+                return screen.Title == page && screen.Text.Contains(text);
+            });
+            var last = await Phone.ShowAsync();
+            Assert.True(shown, $"Waited for {page} with \"{text}\", the screen shows:\n{last}");
+            return last;
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            Phone?.Dispose();
+            await Api.StopAsync();
+            Directory.Delete(data, true);
+        }
+    }
+}
