@@ -61,6 +61,34 @@ namespace SolroNo.Tests
         }
 
         /// <summary>
+        /// Opens the dashboard from the start page, as every user does first.
+        /// </summary>
+        public async Task<Screen> OpenDashboard()
+        {
+            await WaitFor("StartPage", "Get Inspired");
+            await Tap("Get Inspired");
+            return await WaitFor("DashboardPage", "Company cases");
+        }
+
+        /// <summary>
+        /// Creates a profile the way a user does from the dashboard's profile button, which signs
+        /// the user in and ends on the profile page.
+        /// </summary>
+        public async Task SignUp(string name = "Ann Test", string email = "ann@example.com", string password = "secret123")
+        {
+            await Tap("(profile)");
+            await WaitFor("ProfilePage", "CREATE USER");
+            await Tap("CREATE USER");
+            await WaitFor("CreateProfilePage");
+            await Type("Your full name", name);
+            await Type("Your e-mail address", email);
+            await Type("Password", password);
+            await Type("Confirm password", password);
+            await Tap("(CREATE)");
+            await WaitFor("ProfilePage", "Hi " + name);
+        }
+
+        /// <summary>
         /// Waits until the page on top is the named one and shows the given text, and gives its screen.
         /// </summary>
         public async Task<Screen> WaitFor(string page, string text = "")

@@ -23,8 +23,8 @@ namespace SolroNo.Tests
             var start = await run.WaitFor("StartPage", "Get Inspired");
             Assert.Contains(Resources.Strings.StartPageDesc1, start.Text);
 
-            await run.Tap("Get Inspired");
-            var dashboard = await run.WaitFor("DashboardPage", Resources.Strings.CasesDashboardText);
+            var dashboard = await run.OpenDashboard();
+            Assert.Contains(Resources.Strings.CasesDashboardText, dashboard.Text);
             Assert.Empty(run.Phone.Errors);
         }
 
