@@ -26,6 +26,7 @@ namespace SolroNo.Host
 
         private Phone()
         {
+            HttpWatch.Start();
             Ui.Error += Report;
             Ui.AfterWork += TrackShownPage;
             platform.Loop = Ui;
@@ -90,11 +91,12 @@ namespace SolroNo.Host
         }
 
         /// <summary>
-        /// The phone's back button: what the app hooks for it, else the page's own handling.
+        /// The phone's back button: what the app hooks for it, else the page's own handling. As on
+        /// a phone, the press does not wait for the app's handling, which may wait on a dialog.
         /// </summary>
         public async Task BackAsync()
         {
-            await await Ui.Invoke(async () =>
+            await Ui.Invoke((Action)(async () =>
             {
                 var handler = Resolve<IPhoneService>().OnBackButtonPress;
                 if (handler != null)
@@ -105,7 +107,7 @@ namespace SolroNo.Host
                 {
                     TopPage.SendBackButtonPressed();
                 }
-            });
+            }));
             await WaitIdleAsync();
         }
 

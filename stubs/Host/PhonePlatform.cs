@@ -3,6 +3,7 @@
 // animations are off (a text screen shows no animation, so each one jumps to its end).
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
@@ -47,9 +48,17 @@ namespace SolroNo.Host
 
         public bool IsUiThread => Thread.CurrentThread == thread;
 
-        public bool IsIdle(TimeSpan quiet) =>
-            Volatile.Read(ref pending) == 0 && Volatile.Read(ref operations) == 0
-            && Stopwatch.GetElapsedTime(Interlocked.Read(ref lastRun)) >= quiet;
+        /// <summary>
+        /// Idle once nothing is queued or on the network and nothing has run for a short while;
+        /// an async void method still under way (one awaiting a dialog, say) delays it by a
+        /// second at most.
+        /// </summary>
+        public bool IsIdle(TimeSpan quiet)
+        {
+            var sinceRun = Stopwatch.GetElapsedTime(Interlocked.Read(ref lastRun));
+            return Volatile.Read(ref pending) == 0 && HttpWatch.InFlight == 0 && sinceRun >= quiet
+                && (Volatile.Read(ref operations) == 0 || sinceRun >= TimeSpan.FromSeconds(1));
+        }
 
         /// <summary>
         /// Queues work for the UI thread; once the phone is stopped, work is dropped.
@@ -121,6 +130,56 @@ namespace SolroNo.Host
                 Interlocked.Exchange(ref lastRun, Stopwatch.GetTimestamp());
                 Interlocked.Decrement(ref pending);
             }
+        }
+    }
+
+    /// <summary>
+    /// Counts the HTTP requests of this process that have not been answered yet.
+    /// </summary>
+    internal sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        private static int inFlight;
+
+        static HttpWatch()
+        {
+            DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
+        }
+
+        public static int InFlight => Volatile.Read(ref inFlight);
+
+        /// <summary>
+        /// From the first call on, requests are counted.
+        /// </summary>
+        public static void Start()
+        {
+        }
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+            {
+                listener.Subscribe(this);
+            }
+        }
+
+        public void OnNext(KeyValuePair<string, object> value)
+        {
+            if (value.Key == "System.Net.Http.HttpRequestOut.Start")
+            {
+                Interlocked.Increment(ref inFlight);
+            }
+            else if (value.Key == "System.Net.Http.HttpRequestOut.Stop")
+            {
+                Interlocked.Decrement(ref inFlight);
+            }
+        }
+
+        public void OnCompleted()
+        {
+        }
+
+        public void OnError(Exception error)
+        {
         }
     }
 

@@ -138,6 +138,11 @@ namespace Prism.Navigation
                 foreach (var (page, pageParameters) in shown)
                 {
                     (page.BindingContext as INavigatedAware)?.OnNavigatedTo(pageParameters);
+                    // A page of a deep link that a later page covers is left at once.
+                    if (page != shown.Last().Page && !(shown.Last().Page is PopupPage))
+                    {
+                        (page.BindingContext as INavigatedAware)?.OnNavigatedFrom(pageParameters);
+                    }
                 }
                 closed.ForEach(Destroy);
                 return new NavigationResult(true, null);

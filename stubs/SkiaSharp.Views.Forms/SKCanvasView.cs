@@ -30,14 +30,19 @@ namespace SkiaSharp.Views.Forms
 
         /// <summary>
         /// Paints the view: makes a surface of the view's size, raises PaintSurface with it and
-        /// keeps the result in LastSnapshot.
+        /// keeps the result in LastSnapshot. A view no layout has sized yet is first laid out at
+        /// that size, as a phone's layout pass would, so its Bounds match the surface.
         /// </summary>
         public void InvalidateSurface()
         {
             var density = DeviceDisplay.MainDisplayInfo.Density;
-            var info = new SKImageInfo(
-                (int)Math.Ceiling(SizeOf(Width, WidthRequest) * density),
-                (int)Math.Ceiling(SizeOf(Height, HeightRequest) * density));
+            var width = SizeOf(Width, WidthRequest);
+            var height = SizeOf(Height, HeightRequest);
+            if (Width <= 0 || Height <= 0)
+            {
+                Layout(new Rectangle(0, 0, width, height));
+            }
+            var info = new SKImageInfo((int)Math.Ceiling(width * density), (int)Math.Ceiling(height * density));
             using (var surface = SKSurface.Create(info))
             {
                 PaintSurface?.Invoke(this, new SKPaintSurfaceEventArgs(surface, info));
