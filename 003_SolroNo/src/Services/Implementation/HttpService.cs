@@ -195,8 +195,13 @@ namespace SolroNo.Services.Implementation
                 // 401s, and signals session expiry.
                 SessionService.InvokeSessionExpire();
 
+                // The server's ErrorDTO body gives the error message and key.
+                var error = await Deserialize<ErrorDTO>(response);
+
                 return new DataResponse<TResult>
                 {
+                    ErrorMessage = error.Data?.Message,
+                    ErrorKey = error.Data?.Key,
                     IsUnauthorized = response.StatusCode == HttpStatusCode.Unauthorized
                 };
             }
