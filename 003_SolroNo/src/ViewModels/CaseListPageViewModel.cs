@@ -12,7 +12,7 @@ namespace SolroNo.ViewModels
     /// Lists cases from ICaseService and keeps the last goal filter chosen in the filter popup, so
     /// a refresh can apply it again.
     /// </summary>
-    public class CaseListPageViewModel : ViewModelBase
+    public class CaseListPageViewModel : ViewModelBase, IConfirmNavigation
     {
         private readonly ICaseService caseService;
 
@@ -21,6 +21,11 @@ namespace SolroNo.ViewModels
         private DelegateCommand<Case> caseTappedCommand;
         private DelegateCommand showFilterCommand;
         private bool isRefreshing;
+        /// <summary>
+        /// Set when CasePage reports that every case has now been visited; passed on to
+        /// DashboardPage when going back.
+        /// </summary>
+        private bool isCasesVisited;
         /// <summary>
         /// Null until the filter popup returns; a later Refresh reapplies the filter only when this
         /// holds at least one goal.
@@ -130,6 +135,7 @@ namespace SolroNo.ViewModels
             }
             else if (mode == NavigationMode.Back)
             {
+                isCasesVisited |= parameters.ContainsKey("isCasesVisited");
                 if (parameters.ContainsKey("filters"))   // apply filter when return back
                 {
                     // An "as" cast, so a value of another type stores null and ApplyFilter would
@@ -150,6 +156,16 @@ namespace SolroNo.ViewModels
             {
                 Refresh();
             }
+        }
+
+        public bool CanNavigate(INavigationParameters parameters)
+        {
+            if (parameters.GetNavigationMode() == NavigationMode.Back && isCasesVisited)
+            {
+                parameters.Add("isCasesVisited", true);
+            }
+
+            return true;
         }
 
         /// <summary>

@@ -222,7 +222,8 @@ namespace SolroNo.ViewModels
             {
                 // Reads CurrentCase, so a "isHelpful" parameter is only safe once a case has been
                 // set on a New navigation.
-                this.CurrentCase.IsGoalFlaggedAsHelpful = (bool)parameters["isHelpful"];
+                // A page that only passes its own unset flag (MyIdeaBankPage) must not clear it.
+                this.CurrentCase.IsGoalFlaggedAsHelpful |= (bool)parameters["isHelpful"];
             }
         }
 
