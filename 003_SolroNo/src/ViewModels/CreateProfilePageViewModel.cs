@@ -360,8 +360,8 @@ namespace SolroNo.ViewModels
 				}, default);
 			}
 
-			// A goalId of 0 means no goal was passed. After saving, the goal list is fetched again
-			// with true as its first argument.
+			// A goalId of 0 means no goal was passed. After saving, the goal list and the goal's own
+			// cached copy are fetched again with forceRefresh true.
 			if (goalId != 0)
 			{
 				await goalService.SaveGoal(new IdCommand
@@ -370,6 +370,7 @@ namespace SolroNo.ViewModels
 				}, default);
 
 				await goalService.GetGoals(true, default);
+				await goalService.GetGoalByNumber((int)goalId, true);
 			}
 
 			// questionIds is only used as a flag here. The score itself is sent through the token
