@@ -7,7 +7,7 @@ namespace SolroNo.Converters
 {
     /// <summary>
     /// Shows an element while a value is present: true for any value other than null or an empty
-    /// string, for example the CONTINUE button once the quiz has an answer result.
+    /// string, for example the CONTINUE button once a quiz question has been answered.
     /// </summary>
     public class AnyToTrueConverter : IMarkupExtension, IValueConverter
     {
