@@ -127,13 +127,10 @@ namespace SolroNo.ViewModels
                 Question = SelectedMaturity.MaturityQuestions.First();
 
                 // When a maturityScore parameter is present the page opens straight on the
-                // results, using scores fetched fresh from the service and highlighting the
-                // results entry.
+                // results of those scores, highlighting the results entry.
                 if (parameters.ContainsKey("maturityScore"))
                 {
-                    var tempMaturityScore = (List<MaturityScore>)parameters["maturityScore"];
-                    var maturityScoreResult = await maturityService.GetScore();
-                    MaturityScore = maturityScoreResult.Data;
+                    MaturityScore = (List<MaturityScore>)parameters["maturityScore"];
                     Score = MaturityScore.Select(e => new Score { Name = e.AreaName, Value = e.Score}).ToList();
                     Average = MaturityScore.Select(e => new Score { Name = e.AreaName, Value = e.Average}).ToList();
 
@@ -361,6 +358,8 @@ namespace SolroNo.ViewModels
             }
             index--;
             SelectedMaturity = MaturityAreas[index];
+            // The area is answered again, so the id it gave drops out of the answers.
+            questionIds.RemoveAll(id => SelectedMaturity.MaturityQuestions.Any(e => e.Id == id));
             foreach (var item in MaturityAreas)
             {
                 item.Color = Color.Black;
