@@ -202,8 +202,12 @@ namespace SolroNo.Host
             return string.Join(" | ", texts);
         }
 
+        /// <summary>
+        /// A label's text as it reads; text drawn in a transparent colour (there only to take up
+        /// room) can't be seen.
+        /// </summary>
         private static string TextOf(Label label) =>
-            (label.FormattedText?.ToString() ?? label.Text)?.Replace("\n", " ").Trim();
+            label.TextColor == Color.Transparent ? null : (label.FormattedText?.ToString() ?? label.Text)?.Replace("\n", " ").Trim();
 
         private static string Describe(ImageSource source) =>
             (source as FileImageSource)?.File ?? source?.GetType().Name;
