@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Http;
-using Microsoft.Extensions.Primitives;
 using Prism;
 using Prism.Ioc;
 using SolroNo.Core.Command;
@@ -41,11 +39,11 @@ namespace SolroNo.Tests
         public async Task LogInLandsOnTheProfile()
         {
             await using var run = await AppRun.StartAsync();
-            Account(run, "Bob Test", "bob@example.com", "secret123");
+            run.Account("Bob Test", "bob@example.com", "secret123");
             await run.OpenDashboard();
             await run.Tap("(profile)");
             await run.Tap("Log In");
-            await LogIn(run, "bob@example.com", "secret123");
+            await run.LogIn("bob@example.com", "secret123");
             await run.WaitFor("ProfilePage", "Hi Bob Test");
         }
 
@@ -53,7 +51,7 @@ namespace SolroNo.Tests
         public async Task ResetPasswordWithTheMailedCodeThenLogIn()
         {
             await using var run = await AppRun.StartAsync();
-            Account(run, "Bob Test", "bob@example.com", "secret123");
+            run.Account("Bob Test", "bob@example.com", "secret123");
             await run.OpenDashboard();
             await run.Tap("(profile)");
             await run.Tap("Log In");
@@ -68,7 +66,7 @@ namespace SolroNo.Tests
             await run.Tap("SUBMIT");
             await run.WaitFor("LoginPage");
             Assert.Contains("Change password successful. Login in with your new password.", run.Phone.Toasts);
-            await LogIn(run, "bob@example.com", "newpass123");
+            await run.LogIn("bob@example.com", "newpass123");
             await run.WaitFor("ProfilePage", "Hi Bob Test");
         }
 
@@ -76,7 +74,7 @@ namespace SolroNo.Tests
         public async Task ResetPasswordRefusesAnUnknownEmailAndAWrongCode()
         {
             await using var run = await AppRun.StartAsync();
-            Account(run, "Bob Test", "bob@example.com", "secret123");
+            run.Account("Bob Test", "bob@example.com", "secret123");
             await run.OpenDashboard();
             await run.Tap("(profile)");
             await run.Tap("Log In");
@@ -101,7 +99,7 @@ namespace SolroNo.Tests
         public async Task EditProfileSavesTheNameAndRefusesATakenEmail()
         {
             await using var run = await AppRun.StartAsync();
-            Account(run, "Bob Test", "bob@example.com", "secret123");
+            run.Account("Bob Test", "bob@example.com", "secret123");
             await run.OpenDashboard();
             await run.SignUp("Ann Test", "ann@example.com", "secret123");
             await run.Tap("Edit Profile");
@@ -126,13 +124,13 @@ namespace SolroNo.Tests
             await using var run = await AppRun.StartAsync();
             await run.OpenDashboard();
             await run.SignUp();
-            await Press(run, "Log Out");
+            await run.Press("Log Out");
             await run.WaitFor("CustomDialogPage (popup)", Strings.LogoutConfirmation);
             await run.Tap("No");
             await run.WaitFor("ProfilePage", "Log Out");
             Assert.True(await run.Phone.Resolve<IAuthService>().IsLoggedIn());
 
-            await Press(run, "Log Out");
+            await run.Press("Log Out");
             await run.WaitFor("CustomDialogPage (popup)");
             await run.Tap("Yes");
             await run.WaitFor("StartPage");
@@ -206,7 +204,7 @@ namespace SolroNo.Tests
         public async Task SignUpPromptsForEachBadFieldAndRefusesATakenEmail()
         {
             await using var run = await AppRun.StartAsync();
-            Account(run, "Bob Test", "bob@example.com", "secret123");
+            run.Account("Bob Test", "bob@example.com", "secret123");
             await run.OpenDashboard();
             await run.Tap("(profile)");
             await run.Tap("CREATE USER");
@@ -227,7 +225,7 @@ namespace SolroNo.Tests
                 await run.Type("Your e-mail", email);
                 await run.Type("Password", password);
                 await run.Type("Confirm password", confirm);
-                await Press(run, "(CREATE)");
+                await run.Press("(CREATE)");
                 await run.WaitFor("CustomDialogPage (popup)", prompt);
                 await run.Tap("Close");
             }
@@ -244,7 +242,7 @@ namespace SolroNo.Tests
         public async Task LogInPromptsForEachBadFieldAndRefusesAWrongPassword()
         {
             await using var run = await AppRun.StartAsync();
-            Account(run, "Bob Test", "bob@example.com", "secret123");
+            run.Account("Bob Test", "bob@example.com", "secret123");
             await run.OpenDashboard();
             await run.Tap("(profile)");
             await run.Tap("Log In");
@@ -256,12 +254,12 @@ namespace SolroNo.Tests
             };
             foreach (var (email, password, prompt) in cases)
             {
-                await LogIn(run, email, password);
+                await run.LogIn(email, password);
                 await run.WaitFor("CustomDialogPage (popup)", prompt);
                 await run.Tap("Close");
             }
 
-            await LogIn(run, "bob@example.com", "secret124");
+            await run.LogIn("bob@example.com", "secret124");
             await Toast(run, Strings.InvalidEmailOrPassword);
             await run.WaitFor("LoginPage");
             Assert.False(await run.Phone.Resolve<IAuthService>().IsLoggedIn());
@@ -294,7 +292,7 @@ namespace SolroNo.Tests
         public async Task AuthServiceStoresTheTokensItIsGivenAndKeepsThoseLeftOut()
         {
             await using var run = await AppRun.StartAsync();
-            Account(run, "Bob Test", "bob@example.com", "secret123");
+            run.Account("Bob Test", "bob@example.com", "secret123");
             var auth = run.Phone.Resolve<IAuthService>();
             Assert.False(await auth.IsLoggedIn());
 
@@ -309,34 +307,6 @@ namespace SolroNo.Tests
             Assert.Equal(verified.Data.ResetPasswordToken, await auth.GetResetPasswordToken());
             Assert.Equal(verified.Data.AccessToken, await auth.GetAccessToken());
             Assert.Equal(login.Data.RefreshToken, await auth.GetRefreshToken());
-        }
-
-        /// <summary>
-        /// An account made on the sign-in service and the backend, as another phone would make it.
-        /// </summary>
-        private static void Account(AppRun run, string name, string email, string password)
-        {
-            run.Store.Token(new FormCollection(new Dictionary<string, StringValues>
-            {
-                ["grant_type"] = "password", ["client_id"] = "registerClient", ["username"] = email, ["password"] = password
-            }));
-            run.Store.Register(run.Store.Users.Last(), new UpdateUserCommand { Name = name, Email = email });
-        }
-
-        /// <summary>
-        /// Taps without waiting for the app to settle, for a tap whose work waits on a dialog.
-        /// </summary>
-        private static async Task Press(AppRun run, string text)
-        {
-            var screen = await run.Screen();
-            await run.Phone.Ui.Invoke(() => screen.Find(text).Tap());
-        }
-
-        private static async Task LogIn(AppRun run, string email, string password)
-        {
-            await run.Type("E-mail address", email);
-            await run.Type("Password", password);
-            await run.Tap("(LOG IN)");
         }
 
         /// <summary>

@@ -1,13 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Primitives;
+using SolroNo.Core.Command;
 using SolroNo.Api;
 using SolroNo.Host;
+using Xamarin.Forms;
 using Xunit;
 
 namespace SolroNo.Tests
@@ -54,6 +59,15 @@ namespace SolroNo.Tests
             return await Phone.ShowAsync();
         }
 
+        /// <summary>
+        /// Taps without waiting for the app to settle, for a tap whose work waits on a dialog.
+        /// </summary>
+        public async Task Press(string text)
+        {
+            var screen = await Phone.ShowAsync();
+            await Phone.Ui.Invoke(() => screen.Find(text).Tap());
+        }
+
         public async Task Type(string placeholder, string text)
         {
             var screen = await Phone.ShowAsync();
@@ -87,6 +101,34 @@ namespace SolroNo.Tests
             await Tap("(CREATE)");
             await WaitFor("ProfilePage", "Hi " + name);
         }
+
+        /// <summary>
+        /// An account made on the sign-in service and the backend, as another phone would make it.
+        /// </summary>
+        public void Account(string name, string email, string password)
+        {
+            Store.Token(new FormCollection(new Dictionary<string, StringValues>
+            {
+                ["grant_type"] = "password", ["client_id"] = "registerClient", ["username"] = email, ["password"] = password
+            }));
+            Store.Register(Store.Users.Last(), new UpdateUserCommand { Name = name, Email = email });
+        }
+
+        /// <summary>
+        /// Fills in the log-in page and logs in.
+        /// </summary>
+        public async Task LogIn(string email, string password)
+        {
+            await Type("E-mail address", email);
+            await Type("Password", password);
+            await Tap("(LOG IN)");
+        }
+
+        /// <summary>
+        /// An element and all its descendants.
+        /// </summary>
+        public static IEnumerable<Element> Flatten(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Flatten));
 
         /// <summary>
         /// Waits until the page on top is the named one and shows the given text, and gives its screen.

@@ -75,9 +75,9 @@ namespace SolroNo.Tests
             Assert.True(await run.Phone.WaitForAsync(() => user.ReadCases.Contains(1)));
             Assert.Contains(run.Store.Log, l => l.UserId == user.Id && l.Type == (int)LogType.Case && l.ReferenceId == 1);
 
-            await TapAndGo(run, "ic_back_btn_orange");
+            await run.Press("ic_back_btn_orange");
             await run.WaitFor("CustomDialogPage (popup)", "Could this goal create opportunities for your business?");
-            await TapAndGo(run, "Yes");
+            await run.Press("Yes");
             await run.WaitFor("CaseListPage", "Nordlys Energy");
             Assert.Equal(new[] { 7 }, user.HelpfulGoals);
             await run.Tap("ic_back_btn_orange");
@@ -254,7 +254,7 @@ namespace SolroNo.Tests
         private static async Task LeaveUnasked(AppRun run, string page)
         {
             await run.WaitFor("CasePage");
-            await TapAndGo(run, "ic_back_btn_orange");
+            await run.Press("ic_back_btn_orange");
             await run.Phone.WaitForAsync(() => !(run.Phone.TopPage is SolroNo.Views.CasePage));
             Assert.Equal(page, (await run.Screen()).Title);
         }
@@ -262,15 +262,6 @@ namespace SolroNo.Tests
         private static Dictionary<string, string> Fills(string html) =>
             XDocument.Parse(html).Descendants().Where(e => e.Attribute("id") != null)
                 .ToDictionary(e => e.Attribute("id").Value, e => e.Attribute("style")?.Value);
-
-        /// <summary>
-        /// Taps without waiting for the app to settle, for a tap that opens a dialog the app then waits on.
-        /// </summary>
-        private static async Task TapAndGo(AppRun run, string text)
-        {
-            var screen = await run.Screen();
-            await run.Phone.Ui.Invoke(() => screen.Find(text).Tap());
-        }
 
         private static string[] Companies(SolroNo.Host.Screen screen) =>
             screen.Items.Where(i => i.Text.StartsWith("* ")).Select(i => i.Text.Split(" | ")[3]).ToArray();

@@ -167,11 +167,8 @@ namespace SolroNo.Tests
         /// The names of the subjects the start page shows with a check mark.
         /// </summary>
         private static Task<List<string>> Completed(AppRun run) => run.Phone.Ui.Invoke(() =>
-            Flatten(run.Phone.TopPage).OfType<Image>()
+            AppRun.Flatten(run.Phone.TopPage).OfType<Image>()
                 .Where(i => i.IsVisible && ((FileImageSource)i.Source)?.File == Resources.Images.IcStepsCheck)
                 .Select(i => ((DilemmaSubject)i.BindingContext).Name).ToList());
-
-        private static IEnumerable<Element> Flatten(Element e) =>
-            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Flatten));
     }
 }

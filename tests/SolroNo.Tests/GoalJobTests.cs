@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Http;
-using Microsoft.Extensions.Primitives;
 using SolroNo.Core.Command;
 using SolroNo.Core.Constants;
 using SolroNo.Services;
@@ -106,11 +104,7 @@ namespace SolroNo.Tests
         public async Task SavingAGoalAsAGuestSavesItAfterLogIn()
         {
             await using var run = await AppRun.StartAsync();
-            run.Store.Token(new FormCollection(new Dictionary<string, StringValues>
-            {
-                ["grant_type"] = "password", ["client_id"] = "registerClient", ["username"] = "bob@example.com", ["password"] = "secret123"
-            }));
-            run.Store.Register(run.Store.Users[0], new UpdateUserCommand { Name = "Bob Test", Email = "bob@example.com" });
+            run.Account("Bob Test", "bob@example.com", "secret123");
             await run.OpenDashboard();
             await run.Tap("See the 17 Global Goals");
             await run.Tap("ic_goal_16");
@@ -118,9 +112,7 @@ namespace SolroNo.Tests
             await run.Tap("Save this goal?");
             await run.WaitFor("ProfilePage", "To save this goal you need to log in");
             await run.Tap("Log In");
-            await run.Type("E-mail address", "bob@example.com");
-            await run.Type("Password", "secret123");
-            await run.Tap("(LOG IN)");
+            await run.LogIn("bob@example.com", "secret123");
             await run.WaitFor("MyIdeaBankPage", "Peace, justice and strong institutions");
             Assert.Equal(new[] { 16 }, run.Store.Users[0].SavedGoals);
         }

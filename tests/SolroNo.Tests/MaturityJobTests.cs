@@ -216,12 +216,7 @@ namespace SolroNo.Tests
 
         static Task<SKCanvasView> Chart(AppRun run)
         {
-            return run.Phone.Ui.Invoke(() => Find<SKCanvasView>(run.Phone.TopPage));
-        }
-
-        static T Find<T>(Element element) where T : Element
-        {
-            return element as T ?? ((IElementController)element).LogicalChildren.Select(Find<T>).FirstOrDefault(found => found != null);
+            return run.Phone.Ui.Invoke(() => AppRun.Flatten(run.Phone.TopPage).OfType<SKCanvasView>().First());
         }
 
         /// <summary>

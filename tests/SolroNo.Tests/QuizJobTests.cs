@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Http;
-using Microsoft.Extensions.Primitives;
 using SolroNo.Core.DTO;
 using SolroNo.Models;
 using SolroNo.Resources;
@@ -56,10 +54,7 @@ namespace SolroNo.Tests
             await using var run = await AppRun.StartAsync();
             if (hasAccount)
             {
-                run.Store.Token(new FormCollection(new Dictionary<string, StringValues>
-                {
-                    ["grant_type"] = "password", ["client_id"] = "registerClient", ["username"] = "bo@example.com", ["password"] = "secret123",
-                }));
+                run.Account("Bo", "bo@example.com", "secret123");
             }
             await run.OpenDashboard();
             await run.Tap("Quiz");
@@ -186,9 +181,6 @@ namespace SolroNo.Tests
         /// The colours of the progress dots, one a question.
         /// </summary>
         private static Task<List<Color>> Dots(AppRun run) => run.Phone.Ui.Invoke(() =>
-            Flatten(run.Phone.TopPage).OfType<FlexLayout>().Single().Children.Select(c => c.BackgroundColor).ToList());
-
-        private static IEnumerable<Element> Flatten(Element e) =>
-            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Flatten));
+            AppRun.Flatten(run.Phone.TopPage).OfType<FlexLayout>().Single().Children.Select(c => c.BackgroundColor).ToList());
     }
 }
