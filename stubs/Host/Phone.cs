@@ -91,6 +91,21 @@ namespace SolroNo.Host
         }
 
         /// <summary>
+        /// Pulls down the pull-to-refresh list of the page on top, as the phone's gesture does: the
+        /// list begins refreshing, which runs its refresh command.
+        /// </summary>
+        public async Task PullAsync()
+        {
+            await Ui.Invoke(() =>
+            {
+                var list = Lists(TopPage).FirstOrDefault(l => l.IsPullToRefreshEnabled)
+                    ?? throw new InvalidOperationException("This page has no list to pull down.");
+                ((IListViewController)list).SendRefreshing();
+            });
+            await WaitIdleAsync();
+        }
+
+        /// <summary>
         /// The phone's back button: what the app hooks for it, else the page's own handling. As on
         /// a phone, the press does not wait for the app's handling, which may wait on a dialog.
         /// </summary>
@@ -160,6 +175,11 @@ namespace SolroNo.Host
             }
             return items[number - 1];
         }
+
+        private static IEnumerable<ListView> Lists(Element element) =>
+            element is VisualElement visual && !visual.IsVisible ? Enumerable.Empty<ListView>()
+            : element is ListView list ? new[] { list }
+            : ((IElementController)element).LogicalChildren.SelectMany(Lists);
 
         /// <summary>
         /// Tells a page when it comes on top and when it leaves, as the phone does.

@@ -1,5 +1,5 @@
 // The program's start: runs the app on the stand-in phone and its text screen. Commands, one a
-// line: tap N, type N text, back, quit.
+// line: tap N, type N text, back, pull, quit.
 using System;
 using System.Threading.Tasks;
 
@@ -29,11 +29,14 @@ namespace SolroNo.Host
                         case "back":
                             await phone.BackAsync();
                             break;
+                        case "pull":
+                            await phone.PullAsync();
+                            break;
                         case "quit":
                             phone.Dispose();
                             return;
                         default:
-                            Console.WriteLine("Commands: tap N, type N text, back, quit");
+                            Console.WriteLine("Commands: tap N, type N text, back, pull, quit");
                             break;
                     }
                 }
