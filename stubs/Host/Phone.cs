@@ -98,7 +98,7 @@ namespace SolroNo.Host
         {
             await Ui.Invoke(() =>
             {
-                var list = Lists(TopPage).FirstOrDefault(l => l.IsPullToRefreshEnabled)
+                var list = Screen.Of(TopPage).Lists.FirstOrDefault(l => l.IsPullToRefreshEnabled)
                     ?? throw new InvalidOperationException("This page has no list to pull down.");
                 ((IListViewController)list).SendRefreshing();
             });
@@ -175,11 +175,6 @@ namespace SolroNo.Host
             }
             return items[number - 1];
         }
-
-        private static IEnumerable<ListView> Lists(Element element) =>
-            element is VisualElement visual && !visual.IsVisible ? Enumerable.Empty<ListView>()
-            : element is ListView list ? new[] { list }
-            : ((IElementController)element).LogicalChildren.SelectMany(Lists);
 
         /// <summary>
         /// Tells a page when it comes on top and when it leaves, as the phone does.

@@ -44,6 +44,11 @@ namespace SolroNo.Host
         public List<ScreenItem> Items { get; } = new List<ScreenItem>();
 
         /// <summary>
+        /// The lists the page shows.
+        /// </summary>
+        public List<ListView> Lists { get; } = new List<ListView>();
+
+        /// <summary>
         /// All the text on the screen, items included.
         /// </summary>
         public string Text => string.Join("\n", Lines);
@@ -123,6 +128,7 @@ namespace SolroNo.Host
 
         private void WalkList(ListView list)
         {
+            Lists.Add(list);
             if (list.HeaderElement != null)
             {
                 Walk(list.HeaderElement, false);
