@@ -27,13 +27,15 @@ namespace Xamarin.Forms.Platform.Android
     public sealed class StreamImagesourceHandler
     {
         /// <summary>
-        /// Reads the source's stream and decodes it at the image's own size.
+        /// Reads the source's stream and decodes it at the image's own size; null if it cannot be
+        /// decoded, as on Android.
         /// </summary>
         public async Task<global::Android.Graphics.Bitmap> LoadImageAsync(ImageSource imagesource, Context context)
         {
             using (var stream = await ((StreamImageSource)imagesource).Stream(CancellationToken.None))
             {
-                return new global::Android.Graphics.Bitmap(SKBitmap.Decode(stream));
+                var pixels = SKBitmap.Decode(stream);
+                return pixels == null ? null : new global::Android.Graphics.Bitmap(pixels);
             }
         }
     }

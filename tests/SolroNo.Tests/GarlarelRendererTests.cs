@@ -45,7 +45,7 @@ namespace SolroNo.Tests
             Assert.Equal((36, 0, 36, 0), Padding(control));
             Assert.Equal(GravityFlags.CenterVertical, control.Gravity);
 
-            // IconSize becomes 23, so the 16x24 icon is 46*1.5 wide and 69*1.5 high.
+            // IconSize is drawn as 23, so the 16x24 icon is 46*1.5 wide and 69*1.5 high.
             var drawables = control.GetCompoundDrawables();
             var icon = Assert.IsType<BitmapDrawable>(drawables[0]);
             Assert.Equal((69, 103), (icon.Bitmap.Width, icon.Bitmap.Height));
@@ -133,6 +133,56 @@ namespace SolroNo.Tests
             Assert.Equal((0, 0, 0, 0), Padding(picker));
             // The entry still pads for its border: (int)(3.5*2*1.35) on each side.
             Assert.Equal((9, 0, 9, 0), Padding(entry));
+        }
+
+        [Fact]
+        public void PlainOrRemovedElementsAreLeftToTheBaseRenderer()
+        {
+            StartApp(400, 800);
+            Assert.Null(Render(new EntryRenderer(new Context()), new Xamarin.Forms.Entry()).Background);
+            Assert.Null(Render(new EditorRenderer(new Context()), new Xamarin.Forms.Editor()).Background);
+            Assert.Null(Render(new DatePickerRenderer(new Context()), new Xamarin.Forms.DatePicker()).Background);
+
+            // A removed element leaves the control as it was drawn.
+            var entry = new EntryRenderer(new Context());
+            var editor = new EditorRenderer(new Context());
+            var picker = new DatePickerRenderer(new Context());
+            Render(entry, new Bordered.Entry());
+            Render(editor, new Bordered.Editor());
+            Render(picker, new Bordered.DatePicker());
+            entry.SetElement(null);
+            editor.SetElement(null);
+            picker.SetElement(null);
+            Assert.IsType<ShapeDrawable>(entry.Control.Background);
+        }
+
+        [Fact]
+        public void WideIconIsDrawnWide()
+        {
+            StartApp(400, 800);
+            var entry = Render(new EntryRenderer(new Context()), new Bordered.Entry { IconSize = 20, Icon = Icon(24, 16) });
+            var editor = Render(new EditorRenderer(new Context()), new Bordered.Editor { IconSize = 20, Icon = Icon(24, 16) });
+
+            // The short side is the scaled size (23*2 and 20*2), the long side 1.5 times it, both then * 1.5.
+            Assert.Equal((103, 69), Size(entry.GetCompoundDrawables()[0]));
+            Assert.Equal((90, 60), Size(editor.GetCompoundDrawables()[0]));
+        }
+
+        [Fact]
+        public void IconThatCannotBeDecodedIsNotPlaced()
+        {
+            StartApp(400, 800);
+            var broken = new StreamImageSource { Stream = _ => Task.FromResult<Stream>(new MemoryStream(new byte[] { 1, 2, 3 })) };
+
+            Assert.All(Render(new EntryRenderer(new Context()), new Bordered.Entry { Icon = broken }).GetCompoundDrawables(), Assert.Null);
+            Assert.All(Render(new EditorRenderer(new Context()), new Bordered.Editor { Icon = broken }).GetCompoundDrawables(), Assert.Null);
+            Assert.All(Render(new DatePickerRenderer(new Context()), new Bordered.DatePicker { Icon = broken }).GetCompoundDrawables(), Assert.Null);
+        }
+
+        static (int, int) Size(Drawable icon)
+        {
+            var bitmap = Assert.IsType<BitmapDrawable>(icon).Bitmap;
+            return (bitmap.Width, bitmap.Height);
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace Garlarel.Forms.Android.Renderers
         {
             base.OnElementChanged(e);
 
-            if (Control != null)
+            if (Control != null && e.NewElement is Controls.DatePicker)
             {
                 Element = e.NewElement as Controls.DatePicker;
 
@@ -96,13 +96,14 @@ namespace Garlarel.Forms.Android.Renderers
             {
                 var handlerImage = new StreamImagesourceHandler();
                 var bitmap = await handlerImage.LoadImageAsync(Element.Icon, Context);
-                // The 1.15 factor is written back to the element, so it compounds on every run
-                // with an icon.
-                Element.IconSize = (int)(Element.IconSize * 1.15);
+                if (bitmap == null)
+                    return;
+                // The 1.15 factor is applied for drawing only, not written back to the element.
+                int iconSize = (int)(Element.IconSize * 1.15);
 
-                // Item1 is the long-side value m, and Item2 is the base size k.
-                int heightIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width).Item1;
-                int widthIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width).Item2;
+                // Item1 is the height and Item2 the width, following the photo's orientation.
+                int heightIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width, iconSize).Item1;
+                int widthIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width, iconSize).Item2;
 
                 BitmapDrawable drawImage = new BitmapDrawable(this.Resources, Bitmap.CreateScaledBitmap(bitmap, (int)(widthIcon * 1.50), (int)(heightIcon * 1.50), true));
                 if (Element.IconHorizontalAlignment == IconHorizontalAlignment.End)
@@ -134,24 +135,24 @@ namespace Garlarel.Forms.Android.Renderers
             return size;
         }
         /// <summary>
-        /// Returns (m, k). k is the scaled IconSize. m is k times the photo's long-to-short ratio,
-        /// so m is always at least k.
+        /// Returns (height, width), m on the photo's long side and k on its short side. k is the
+        /// scaled iconSize. m is k times the photo's long-to-short ratio, so m is always at least k.
         /// </summary>
-        Tuple<double, double> Calculate_K_M(double photoHeight, double photoWidth)
+        Tuple<double, double> Calculate_K_M(double photoHeight, double photoWidth, int iconSize)
         {
             double k = 0;
             double m = 0;
             if (photoHeight >= photoWidth)
             {
-                m = CalculateResolutionScaling(Element.IconSize) * (photoHeight / photoWidth);
-                k = CalculateResolutionScaling(Element.IconSize);
+                m = CalculateResolutionScaling(iconSize) * (photoHeight / photoWidth);
+                k = CalculateResolutionScaling(iconSize);
             }
             else
             {
-                m = CalculateResolutionScaling(Element.IconSize) * (photoWidth / photoHeight);
-                k = CalculateResolutionScaling(Element.IconSize);
+                m = CalculateResolutionScaling(iconSize) * (photoWidth / photoHeight);
+                k = CalculateResolutionScaling(iconSize);
             }
-            return Tuple.Create(m, k);
+            return photoHeight >= photoWidth ? Tuple.Create(m, k) : Tuple.Create(k, m);
         }
         #endregion
     }

@@ -36,10 +36,9 @@ namespace Garlarel.Forms.Android.Renderers
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Editor> e)
         {
             base.OnElementChanged(e);
-            if (Control != null)
+            if (Control != null && e.NewElement is Controls.Editor)
             {
-                // This is null when the element is not a Controls.Editor. Every helper below
-                // dereferences it.
+                // A plain Editor, or no element, is left to the base renderer.
                 var actControll = e.NewElement as Controls.Editor;
 
                 // Async void: the icon is placed after the image loads, after the synchronous
@@ -116,13 +115,16 @@ namespace Garlarel.Forms.Android.Renderers
             {
                 var handlerImage = new StreamImagesourceHandler();
                 var bitmap = await handlerImage.LoadImageAsync(control.Icon, Context);
+                if (bitmap == null)
+                    return;
 
-                // Item1 is the larger value and is used as the height before the extra 1.5 scale.
+                // Item1 is the height and Item2 the width, following the photo's orientation,
+                // before the extra 1.5 scale.
                 int heightIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width, control).Item1;
                 int widthIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width, control).Item2;
 
-                // A 1.5 factor on both sides keeps the ratio between them. With k=20 and m=40, the
-                // bitmap becomes 30 wide by 60 high.
+                // A 1.5 factor on both sides keeps the ratio between them. With k=20 and m=40, a
+                // tall bitmap becomes 30 wide by 60 high.
                 BitmapDrawable drawImage = new BitmapDrawable(this.Resources, Bitmap.CreateScaledBitmap(bitmap, (int)(widthIcon * 1.50), (int)(heightIcon * 1.50), true));
 
                 if (control.IconHorizontalAlignment == IconHorizontalAlignment.End)
@@ -154,8 +156,8 @@ namespace Garlarel.Forms.Android.Renderers
             return size;
         }
         /// <summary>
-        /// Returns (m, k): k is the scaled IconSize, and m is k times the photo's long-to-short
-        /// ratio.
+        /// Returns (height, width): k, the scaled IconSize, on the photo's short side and m, k
+        /// times the photo's long-to-short ratio, on its long side.
         /// </summary>
         Tuple<double, double> Calculate_K_M(double photoHeight, double photoWidth, Garlarel.Forms.Controls.Editor control)
         {
@@ -171,7 +173,7 @@ namespace Garlarel.Forms.Android.Renderers
                 m = CalculateResolutionScaling(control.IconSize) * (photoWidth / photoHeight);
                 k = CalculateResolutionScaling(control.IconSize);
             }
-            return Tuple.Create(m, k);
+            return photoHeight >= photoWidth ? Tuple.Create(m, k) : Tuple.Create(k, m);
         }
         #endregion
     }

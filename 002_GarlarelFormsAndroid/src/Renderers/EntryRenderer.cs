@@ -41,7 +41,7 @@ namespace Garlarel.Forms.Android.Renderers
         {
             base.OnElementChanged(e);
 
-            if (Control != null)
+            if (Control != null && e.NewElement is Controls.Entry)
             {
                 Element = e.NewElement as Controls.Entry;
                 // Clears the native underline first, so a line border set below stays the background.
@@ -92,12 +92,13 @@ namespace Garlarel.Forms.Android.Renderers
             {
                 var handlerImage = new StreamImagesourceHandler();
                 var bitmap = await handlerImage.LoadImageAsync(Element.Icon, Context);
-                // Writes the enlarged size back to the element, so each run grows it by another
-                // 15%.
-                Element.IconSize = (int)(Element.IconSize * 1.15);
+                if (bitmap == null)
+                    return;
+                // Enlarges the size by 15% for drawing only; the element keeps its IconSize.
+                int iconSize = (int)(Element.IconSize * 1.15);
 
-                int heightIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width).Item1;
-                int widthIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width).Item2;
+                int heightIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width, iconSize).Item1;
+                int widthIcon = (int)Calculate_K_M(bitmap.Height, bitmap.Width, iconSize).Item2;
 
                 BitmapDrawable drawImage = new BitmapDrawable(this.Resources, Bitmap.CreateScaledBitmap(bitmap, (int)(widthIcon * 1.50), (int)(heightIcon * 1.50), true));
                 if (Element.IconHorizontalAlignment == IconHorizontalAlignment.End)
@@ -129,24 +130,24 @@ namespace Garlarel.Forms.Android.Renderers
             return size;
         }
         /// <summary>
-        /// Item1 = k * the photo's long/short ratio and Item2 = k, where k is the scaled IconSize.
-        /// A square photo gives equal values.
+        /// Item1 = height and Item2 = width: k on the photo's short side and k * its long/short
+        /// ratio on the long side, where k is the scaled iconSize. A square photo gives equal values.
         /// </summary>
-        Tuple<double, double> Calculate_K_M(double photoHeight, double photoWidth)
+        Tuple<double, double> Calculate_K_M(double photoHeight, double photoWidth, int iconSize)
         {
             double k = 0;
             double m = 0;
             if (photoHeight >= photoWidth)
             {
-                m = CalculateResolutionScaling(Element.IconSize) * (photoHeight / photoWidth);
-                k = CalculateResolutionScaling(Element.IconSize);
+                m = CalculateResolutionScaling(iconSize) * (photoHeight / photoWidth);
+                k = CalculateResolutionScaling(iconSize);
             }
             else
             {
-                m = CalculateResolutionScaling(Element.IconSize) * (photoWidth / photoHeight);
-                k = CalculateResolutionScaling(Element.IconSize);
+                m = CalculateResolutionScaling(iconSize) * (photoWidth / photoHeight);
+                k = CalculateResolutionScaling(iconSize);
             }
-            return Tuple.Create(m, k);
+            return photoHeight >= photoWidth ? Tuple.Create(m, k) : Tuple.Create(k, m);
         }
         #endregion
     }
