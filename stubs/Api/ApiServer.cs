@@ -65,8 +65,9 @@ namespace SolroNo.Api
 
         static void Map(WebApplication app)
         {
+            // An OAuth token endpoint: the grant comes as an application/x-www-form-urlencoded body.
             app.MapPost(TokenPath, async (HttpContext ctx, ApiStore store) =>
-                Json(store.Token(ctx.Request.HasFormContentType ? await ctx.Request.ReadFormAsync() : throw new ApiRefusal(nameof(Errors.PostDataInvalid), error: "invalid_request"))));
+                Json(store.Token(ctx.Request.ContentType?.StartsWith("application/x-www-form-urlencoded") == true ? await ctx.Request.ReadFormAsync() : throw new ApiRefusal(nameof(Errors.PostDataInvalid), error: "invalid_request"))));
             app.MapGet("/files/maturity/{name}", (string name, ApiStore store) =>
                 store.File(name) is string text ? Results.Text(text, "text/plain", Encoding.UTF8) : Results.NotFound());
 

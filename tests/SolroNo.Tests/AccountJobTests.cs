@@ -102,6 +102,7 @@ namespace SolroNo.Tests
             run.Account("Bob Test", "bob@example.com", "secret123");
             await run.OpenDashboard();
             await run.SignUp("Ann Test", "ann@example.com", "secret123");
+            run.Store.Update(run.Store.Users[1], new UpdateUserCommand { CompanyName = "Acme", Designation = "CEO" });
             await run.Tap("Edit Profile");
             await run.WaitFor("EditProfilePage", "ann@example.com");
             Assert.Contains("[Full name: Ann Test]", (await run.Screen()).Text);
@@ -114,6 +115,7 @@ namespace SolroNo.Tests
             await run.Tap("SAVE");
             await Toast(run, Strings.UpdateSuccess);
             Assert.Equal("Ann Other", run.Store.Users[1].Name);
+            Assert.Equal(("Acme", "CEO"), (run.Store.Users[1].CompanyName, run.Store.Users[1].Designation));
             await run.Phone.BackAsync();
             await run.WaitFor("ProfilePage", "Hi Ann Other");
         }
@@ -279,7 +281,17 @@ namespace SolroNo.Tests
             Assert.True(sent.IsSuccess);
             Assert.Equal(new[] { "Hi" }, run.Store.Users[0].Feedback);
             Assert.NotEqual("expired", await SecureStorage.GetAsync("access_token"));
+
+            // Any other failure keeps the session and tells what went wrong.
+            var missing = await http.GetAsync<User>("api/no/such/path");
+            await run.Phone.WaitIdleAsync();
+            Assert.Equal("Not Found", missing.ErrorMessage);
+            Assert.True(await run.Phone.Resolve<IAuthService>().IsLoggedIn());
             Assert.Empty(run.Phone.Toasts);
+
+            Environment.SetEnvironmentVariable("SOLRONO_API_URL", "no-scheme/api/");
+            IHttpService misaddressed = new HttpService();
+            Assert.StartsWith("Invalid URI", (await misaddressed.GetAsync<User>("api/user/details")).ErrorMessage);
 
             ((IContainerRegistry)PrismApplicationBase.Current.Container).RegisterInstance(typeof(IPhoneService), new OfflinePhone());
             IHttpService offlineHttp = new HttpService();

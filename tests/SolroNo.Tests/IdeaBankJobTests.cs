@@ -112,6 +112,30 @@ namespace SolroNo.Tests
         }
 
         [Fact]
+        public async Task WithTheBackendUnreachableTheReportAndTheDeleteSaySoWithoutCrashing()
+        {
+            await using var run = await OpenWithOneOfEach();
+            await Select(run, "* Case");
+            // The user's details are no longer cached, as after saving the profile.
+            var cache = run.Phone.Resolve<ICachingService>();
+            cache.Empty("UserDetails");
+            await run.Api.StopAsync();
+            await run.Tap("(SEND EMAIL)");
+            Assert.Equal(Strings.SomethingWentWrong, run.Phone.Toasts.Last());
+
+            // Opened again, the favourites cannot load, so nothing can be selected.
+            cache.Empty("GetFavorites");
+            await run.Phone.BackAsync();
+            await run.Tap("My Favourites");
+            await run.WaitFor("MyIdeaBankPage");
+            await run.Tap("(DELETE)");
+            Assert.Equal(Strings.AtLeastOneCase, run.Phone.Toasts.Last());
+            await run.Tap("(SEND EMAIL)");
+            Assert.Equal(Strings.AtLeastOneCase, run.Phone.Toasts.Last());
+            Assert.Empty(run.Phone.Errors);
+        }
+
+        [Fact]
         public async Task FavouritesAreBuiltMaturityFirstThenCasesThenGoals()
         {
             await using var run = await AppRun.StartAsync();

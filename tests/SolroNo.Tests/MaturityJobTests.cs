@@ -108,6 +108,35 @@ namespace SolroNo.Tests
         }
 
         [Fact]
+        public async Task AnUnreachableBackendLeavesTheAssessmentUsable()
+        {
+            await using (var guest = await AppRun.StartAsync())
+            {
+                await guest.OpenDashboard();
+                await guest.Tap("Maturity assessment");
+                await guest.Tap("Get started now");
+                await Answer(guest, "YES", "YES", "YES", "YES", "YES");
+                await guest.Api.StopAsync();
+                await Answer(guest, "YES");
+                var quiz = await guest.WaitFor("MaturityQuizPage", "6. Environment\nEnergy");
+                Assert.DoesNotContain("Your score!", quiz.Text);
+                Assert.Empty(guest.Phone.Errors);
+            }
+
+            await using var run = await AppRun.StartAsync();
+            await run.OpenDashboard();
+            await run.SignUp();
+            await run.Phone.BackAsync();
+            await run.Tap("Maturity assessment");
+            await run.Tap("Get started now");
+            await Answer(run, "YES", "YES", "YES", "YES", "YES", "YES");
+            await run.WaitFor("MaturityQuizPage", "Your score!");
+            await run.Api.StopAsync();
+            await run.Tap("Download or save");
+            await run.WaitFor("MaturityQuizPage", "Your score!");
+        }
+
+        [Fact]
         public async Task LeavingMidAssessmentAsksForConfirmation()
         {
             await using var run = await AppRun.StartAsync();

@@ -253,6 +253,8 @@ namespace SolroNo.ViewModels
             if (mode == NavigationMode.Back && parameters.ContainsKey("goBack"))
             {
                 this.hasAsked = (bool)parameters["goBack"];
+                // Undoes the main-goal insert here too, as the question that would undo it is skipped.
+                this.CurrentCase.Goals = originalGoals;
                 await NavigationService.GoBackAsync();
 
             }

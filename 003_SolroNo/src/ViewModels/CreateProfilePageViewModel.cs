@@ -89,7 +89,7 @@ namespace SolroNo.ViewModels
 
 		#region Properties
 
-		string companyName = "Test";
+		string companyName;
 		string CompanyName
 		{
 			get => companyName;
@@ -103,7 +103,7 @@ namespace SolroNo.ViewModels
 			}
 		}
 
-		string companyDesignation = "Test";
+		string companyDesignation;
 		string CompanyDesignation
 		{
 			get => companyDesignation;
@@ -315,7 +315,7 @@ namespace SolroNo.ViewModels
 			{
 				CompanyName = CompanyName,
 				Designation = CompanyDesignation,
-				Email = Email,
+				Email = Email.Trim(),
 				Name = Name
 			};
 
@@ -445,7 +445,7 @@ namespace SolroNo.ViewModels
 				return false;
 			}
 
-			// Only the trimmed address is validated. Email is sent on exactly as typed.
+			// Only the trimmed address is validated, and it is the trimmed address that is sent.
 			var isEmailValid = EmailValidator.IsEmailValid(Email.Trim());
 
 			if (!isEmailValid)

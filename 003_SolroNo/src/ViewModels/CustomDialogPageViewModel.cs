@@ -172,12 +172,12 @@ namespace SolroNo.ViewModels
 		/// <summary>
 		/// The button flashes grey for 150 ms as tap feedback, then the popup closes. The result is
 		/// set after GoBackAsync, so the waiting caller resumes only once the popup is gone.
-		/// TrySetResult ignores a second completion from another button. Closing counts as true,
+		/// While one button's tap runs, the other buttons are ignored too. Closing counts as true,
 		/// the same as Yes.
 		/// </summary>
 		async void Close()
 		{
-			if (CloseCommand.IsActive)
+			if (CloseCommand.IsActive || YesCommand.IsActive || NoCommand.IsActive)
 				return;
 
 			CloseCommand.IsActive = true;
@@ -193,7 +193,7 @@ namespace SolroNo.ViewModels
 
 		async void Yes()
 		{
-			if (YesCommand.IsActive)
+			if (CloseCommand.IsActive || YesCommand.IsActive || NoCommand.IsActive)
 				return;
 
 			YesCommand.IsActive = true;
@@ -212,7 +212,7 @@ namespace SolroNo.ViewModels
 		/// </summary>
 		async void No()
 		{
-			if (NoCommand.IsActive)
+			if (CloseCommand.IsActive || YesCommand.IsActive || NoCommand.IsActive)
 				return;
 
 			NoCommand.IsActive = true;

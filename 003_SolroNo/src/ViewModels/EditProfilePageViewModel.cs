@@ -101,10 +101,11 @@ namespace SolroNo.ViewModels {
 
             DataResponse<User> response = await accountService.GetUserDetails ();
             if (response.IsSuccess) {
-                // Only Name and Email are filled from the response; CompanyName and
-                // CompanyDesignation are left as they are.
+                // The company fields are not on the page; they are kept to be sent back unchanged.
                 Name = response.Data.Name;
                 Email = response.Data.Email;
+                CompanyName = response.Data.CompanyName;
+                CompanyDesignation = response.Data.Designation;
             }
         }
 
@@ -124,9 +125,9 @@ namespace SolroNo.ViewModels {
             await ShowLoader ();
             DataResponse<bool> response = await accountService.UpdateDetails (new UpdateUserCommand {
                 Name = Name,
-                    Email = Email,
-                    CompanyName = "Test",
-                    Designation = "Test"
+                    Email = Email.Trim (),
+                    CompanyName = CompanyName,
+                    Designation = CompanyDesignation
             });
             await HideLoader ();
             // Network access is read after the call returns; it decides which message explains a
@@ -170,8 +171,7 @@ namespace SolroNo.ViewModels {
 
         private bool ValidateEmail () {
             System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex ("^[a-zA-Z0-9_.+-]+@[a-zA-Z0-9-]+\\.[a-zA-Z0-9-.]+$");
-            // The value is trimmed only for this check, so surrounding spaces pass the check but
-            // still go to the service.
+            // Surrounding spaces pass the check; Save sends the trimmed value.
             return regex.IsMatch (Email.Trim ());
         }
     }

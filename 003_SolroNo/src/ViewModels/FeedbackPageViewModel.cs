@@ -48,8 +48,7 @@ namespace SolroNo.ViewModels {
         }
 
         /// <summary>
-        /// There is no IsActive guard here, so repeated taps while a send is pending can submit
-        /// more than once.
+        /// IsActive blocks repeated taps while a send is pending, so the feedback is submitted once.
         /// </summary>
         private async void SendFeedback () {
             if (string.IsNullOrEmpty (FeedbackText)) {
@@ -57,6 +56,11 @@ namespace SolroNo.ViewModels {
                 return;
             }
 
+            if (SendFeedbackCommand.IsActive) {
+                return;
+            }
+
+            SendFeedbackCommand.IsActive = true;
             await ShowLoader ();
             DataResponse<Response> response = await accountService.SendFeedback (new FeedbackCommand {
                 Text = FeedbackText
@@ -74,6 +78,8 @@ namespace SolroNo.ViewModels {
             } else {
                 toastService.Show (Strings.SomethingWentWrong);
             }
+
+            SendFeedbackCommand.IsActive = false;
         }
     }
 }

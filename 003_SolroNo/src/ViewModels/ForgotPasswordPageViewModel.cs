@@ -65,7 +65,7 @@ namespace SolroNo.ViewModels {
       
             // The request runs inside RespondWithLoader, so the loader is shown while the call is
             // pending.
-            DataResponse<Response> response = await RespondWithLoader<DataResponse<Response>>(async () => await accountService.ForgotPassword(new ForgotPasswordCommand { Email = Email }));
+            DataResponse<Response> response = await RespondWithLoader<DataResponse<Response>>(async () => await accountService.ForgotPassword(new ForgotPasswordCommand { Email = Email.Trim () }));
             if (!response.IsSuccess) {
                 // Only this exact server message gets a toast; any other failure returns silently,
                 // and the user can submit again.
@@ -79,7 +79,7 @@ namespace SolroNo.ViewModels {
 
             // The e-mail is passed under the key "email" for the ChangePasswordPage to read.
             NavigationParameters parameters = new NavigationParameters { 
-                { "email", Email }
+                { "email", Email.Trim () }
             };
             await NavigationService.NavigateAsync ("ChangePasswordPage", parameters);
             SubmitCommand.IsActive = false;

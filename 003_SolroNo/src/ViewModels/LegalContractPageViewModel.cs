@@ -31,15 +31,15 @@ namespace SolroNo.ViewModels
             }
         }
 
-        private void LoadContent()
+        private async void LoadContent()
         {
-            // Parsing runs off the UI thread, and Items is then assigned from that worker thread.
-            Task.Run(() =>
+            // Parsing runs off the UI thread, and Items is then assigned back on the UI thread.
+            Items = await Task.Run(() =>
             {
                 var list = Deserialize<List<Item>>(EmbeddedResourceHelper.FromResources("legal_contracts.json"));
 
                 // Index is the 1-based position in the file; the first item gets 1.
-                Items = list.Select((obj, index) => new Item
+                return list.Select((obj, index) => new Item
                 {
                     Index = index + 1,
                     Title = obj.Title,

@@ -315,6 +315,14 @@ namespace SolroNo.ViewModels
                         token = null;
                     }
                     await HideLoader();
+                    // Without a score the last area stays open, and answering it again asks once
+                    // more.
+                    if (MaturityScore == null)
+                    {
+                        index--;
+                        questionIds.RemoveAll(id => SelectedMaturity.MaturityQuestions.Any(e => e.Id == id));
+                        return;
+                    }
                     foreach (var item in MaturityAreas)
                     {
                         item.Color = Color.Black;
@@ -396,6 +404,10 @@ namespace SolroNo.ViewModels
                     // The status bar colour is reset after leaving for the dashboard stack, which
                     // replaces the whole navigation history.
                     deviceService.ResetStatusBarColor();
+                }
+                else
+                {
+                    await HideLoader();
                 }
             }
             else

@@ -351,12 +351,12 @@ namespace SolroNo.ViewModels
         }
 
         /// <summary>
-        /// Runs LoadData on a pool thread without awaiting it, so its errors are not seen here and
-        /// it may set Favorites off the UI thread.
+        /// Queues LoadData on the UI thread without awaiting it, so Favorites is set there and its
+        /// errors surface there.
         /// </summary>
         void RefreshFireAndForget()
         {
-            Task.Run(() => LoadData(true));
+            Device.BeginInvokeOnMainThread(async () => await LoadData(true));
         }
 
 
@@ -437,7 +437,8 @@ namespace SolroNo.ViewModels
 
         int GetSelectedCount()
         {
-            return Favorites.Count(e => e.IsSelected);
+            // Nothing is selected while the favorites have not loaded.
+            return Favorites?.Count(e => e.IsSelected) ?? 0;
         }
 
         bool SelectedAny()
@@ -568,6 +569,13 @@ namespace SolroNo.ViewModels
             }
 
             var userDetails = await accountService.GetUserDetails(forceRefresh: false);
+            // Without the details there is no recipient, so the report is not composed.
+            if (!userDetails.IsSuccess)
+            {
+                this.toastService.Show(Strings.SomethingWentWrong);
+                CompileReportCommand.IsActive = false;
+                return;
+            }
             // Uses cached details; the name and the recipient both come from this one response.
             var name = userDetails.Data.Name;
             // Construct body

@@ -541,19 +541,18 @@ namespace SolroNo.ViewModels
         }
 
         /// <summary>
-        /// The guard check sits inside the try, so an early return while a logout is already
-        /// running still goes through finally and clears IsActive. A second tap at that point
-        /// clears the flag the first call set.
+        /// The guard check sits before the try, so a tap while a logout is already running returns
+        /// without clearing the flag the first call set.
         /// </summary>
         private async void Logout()
         {
+            if (LogoutCommand.IsActive)
+            {
+                return;
+            }
+
             try
             {
-                if (LogoutCommand.IsActive)
-                {
-                    return;
-                }
-
                 LogoutCommand.IsActive = true;
                 var logoutResponse = await popupDialogService.ConfirmAsync(Strings.Confirmation, Strings.LogoutConfirmation);
 

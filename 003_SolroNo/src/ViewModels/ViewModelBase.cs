@@ -93,11 +93,11 @@ namespace SolroNo.ViewModels
 
         protected virtual async void GoBack() 
         {
+            if (GoBackCommand.IsActive) {
+                return;
+            }
             try
             {
-                if (GoBackCommand.IsActive) {
-                    return;
-                }
                 GoBackCommand.IsActive = true;
                 await NavigationService.GoBackAsync();
             }
@@ -109,11 +109,11 @@ namespace SolroNo.ViewModels
         
         private async void GoToAboutPage() 
         {
+            if (GoToAboutPageCommand.IsActive) {
+                return;
+            }
             try
             {
-                if (GoToAboutPageCommand.IsActive) {
-                    return;
-                }
                 GoToAboutPageCommand.IsActive = true;
                 await NavigationService.NavigateAsync("CompassAboutPage");
             }

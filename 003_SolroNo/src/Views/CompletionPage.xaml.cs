@@ -55,8 +55,8 @@ namespace SolroNo.Views
                 return;
 
             // One 90-unit row per started group of three goals: 7 goals gives Math.Ceiling(7/3.0)
-            // = 3 rows. Rows are only added, never cleared, so a later Goals change appends to the
-            // existing rows.
+            // = 3 rows. The rows are built anew, so a later Goals change replaces the earlier ones.
+            filterContainer.RowDefinitions.Clear();
             for (var i = 0; i < Math.Ceiling(count.Value/3.0); i++)
             {
                 filterContainer.RowDefinitions.Add(new RowDefinition

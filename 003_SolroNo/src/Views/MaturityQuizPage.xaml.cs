@@ -89,9 +89,9 @@ namespace SolroNo.Views
                 // Ring spacing in surface pixels. At a density of 2, the six rings have radii 30,
                 // 53, 76, 99, 122 and 145 pixels.
                 var unitValue = strokeValue * DeviceDisplay.MainDisplayInfo.Density;
-                // Bounds are in device-independent units, while the paint surface is in pixels, so
-                // the center is scaled by the display density to match.
-                var center = ((double)SkCanvas.Bounds.Center.X * DeviceDisplay.MainDisplayInfo.Density, (double)SkCanvas.Bounds.Center.Y * DeviceDisplay.MainDisplayInfo.Density);
+                // The center is the paint surface's own, in its pixels, wherever the view sits in its
+                // parent.
+                var center = (e.Info.Width / 2d, e.Info.Height / 2d);
                 var canvas = e.Surface.Canvas;
                 canvas.Clear();
 

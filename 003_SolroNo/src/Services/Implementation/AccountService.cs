@@ -22,24 +22,23 @@ namespace SolroNo.Services.Implementation
         }
 
         /// <summary>
-        /// The cancellation token is accepted but never passed to the HTTP call, so cancelling does
-        /// not stop the request.
+        /// The cancellation token is passed on to the HTTP call, so cancelling stops the request.
         /// </summary>
         public async Task<DataResponse<string>> Register(object command, CancellationToken cancellationToken)
         {
-            var response = await httpService.PostAsync<string>("api/user/register", command);
+            var response = await httpService.PostAsync<string>("api/user/register", command, cancellationToken);
             return response;
         }
 
         public async Task<DataResponse<Core.Response>> ForgotPassword(object command, CancellationToken cancellationToken)
         {
-            var response = await httpService.PostAsync<Core.Response>("api/user/forgotpassword", command);
+            var response = await httpService.PostAsync<Core.Response>("api/user/forgotpassword", command, cancellationToken);
             return response;
         }
 
         public async Task<DataResponse<Core.Response>> ChangePassword(object command, CancellationToken cancellationToken)
         {
-            var response = await httpService.PutAsync<Core.Response>("api/user/changepassword", command);
+            var response = await httpService.PutAsync<Core.Response>("api/user/changepassword", command, cancellationToken);
             return response;
         }
 
@@ -50,7 +49,7 @@ namespace SolroNo.Services.Implementation
             // cached user.
             async Task<DataResponse<User>> getData()
             {
-                var response = await httpService.GetAsync<User>("api/user/details");
+                var response = await httpService.GetAsync<User>("api/user/details", cancellationToken);
                 if (response.IsSuccess)
                 {
                     cachingService.Add(key, response.Data);
@@ -73,19 +72,21 @@ namespace SolroNo.Services.Implementation
         }
 
         /// <summary>
-        /// Posts the update but does not touch the cached "UserDetails", so a later non-forced
-        /// GetUserDetails returns the old copy.
+        /// Posts the update; once it is saved the cached "UserDetails" is emptied, so a later
+        /// non-forced GetUserDetails fetches the new copy.
         /// </summary>
         public async Task<DataResponse<bool>> UpdateDetails(object command, CancellationToken cancellationToken)
         {
-            var response = await httpService.PostAsync<bool>("api/user/update", command);
+            var response = await httpService.PostAsync<bool>("api/user/update", command, cancellationToken);
+            if (response.Data)
+                cachingService.Empty("UserDetails");
             return response;
         }
 
 
         public Task<DataResponse<Core.Response>> SendFeedback(object command, CancellationToken cancellationToken = default)
         {
-            var task = httpService.PostAsync<Core.Response>("api/user/give_feedback", command);
+            var task = httpService.PostAsync<Core.Response>("api/user/give_feedback", command, cancellationToken);
             return task;
         }
 
@@ -95,7 +96,7 @@ namespace SolroNo.Services.Implementation
             // Flattens the three favourite lists from the server into one list of Favorite items.
             async Task<DataResponse<List<Favorite>>> request()
             {
-                var resp = await httpService.GetAsync<FavoritesDTO>("api/user/get_favorites");
+                var resp = await httpService.GetAsync<FavoritesDTO>("api/user/get_favorites", cancellationToken);
                 if (resp.IsSuccess)
                 {
                     var data1 = resp.Data;

@@ -69,8 +69,7 @@ namespace SolroNo.Services.Implementation
 
             async Task<DataResponse<List<Case>>> request()
             {
-                // Unlike GetCaseList, this request does not pass the cancellation token.
-                var resp = await httpService.GetAsync<List<Case>>("api/case/get_flagged_cases");
+                var resp = await httpService.GetAsync<List<Case>>("api/case/get_flagged_cases", cancellationToken);
                 if (resp.IsSuccess)
                 {
                     foreach (var item in resp.Data)

@@ -57,12 +57,7 @@ namespace SolroNo.Services.Implementation
         public Task<DataResponse<TResult>> PostAsync<TResult>(string path, IDictionary<string, string> payload, CancellationToken cancellationToken)
         {
             // Form-encoded pairs are used for the token endpoint in RefreshAccessToken.
-            var content = new MultipartFormDataContent();
-
-            foreach (var pair in payload)
-            {
-                content.Add(new StringContent(pair.Value), pair.Key);
-            }
+            var content = new FormUrlEncodedContent(payload);
 
             return PostAsync<TResult>(path, content, cancellationToken);
         }
@@ -163,12 +158,18 @@ namespace SolroNo.Services.Implementation
 
             try
             {
+                // The body is read once, and each attempt sends a fresh copy of it.
+                var body = content == null ? null : await content.ReadAsByteArrayAsync();
+
                 do
                 {
                     var requestUri = new Uri(ApiUrl + path);
 
-                    // The same HttpContent instance is attached to each retry.
-                    HttpRequestMessage request = new HttpRequestMessage(method, requestUri) { Content = content };
+                    HttpRequestMessage request = new HttpRequestMessage(method, requestUri) { Content = body == null ? null : new ByteArrayContent(body) };
+                    if (body != null)
+                    {
+                        request.Content.Headers.ContentType = content.Headers.ContentType;
+                    }
                     Debug.Log("Request {0}", path);
                     var stopWatch = Stopwatch.StartNew();
                     response = await httpClient.SendAsync(request, cancellationToken);
@@ -182,7 +183,8 @@ namespace SolroNo.Services.Implementation
                         return await Deserialize<TResult>(response);
                     }
 
-                    if (response.StatusCode == HttpStatusCode.Unauthorized)
+                    // A 401 from the token endpoint itself is not met with another refresh.
+                    if (response.StatusCode == HttpStatusCode.Unauthorized && path != "connect/token")
                     {
                         await RefreshAccessToken();
                     }
@@ -191,16 +193,20 @@ namespace SolroNo.Services.Implementation
                 }
                 while (response.StatusCode == HttpStatusCode.Unauthorized && runCount < RetryCount);
 
-                // Reached for any non-success status once the loop ends, not only for repeated
-                // 401s, and signals session expiry.
-                SessionService.InvokeSessionExpire();
+                // Reached for any non-success status once the loop ends; only a 401 that the
+                // retries could not mend signals session expiry.
+                if (response.StatusCode == HttpStatusCode.Unauthorized)
+                {
+                    SessionService.InvokeSessionExpire();
+                }
 
-                // The server's ErrorDTO body gives the error message and key.
+                // The server's ErrorDTO body gives the error message and key; a body without one
+                // leaves the status's own reason.
                 var error = await Deserialize<ErrorDTO>(response);
 
                 return new DataResponse<TResult>
                 {
-                    ErrorMessage = error.Data?.Message,
+                    ErrorMessage = error.Data?.Message ?? response.ReasonPhrase,
                     ErrorKey = error.Data?.Key,
                     IsUnauthorized = response.StatusCode == HttpStatusCode.Unauthorized
                 };
@@ -219,12 +225,12 @@ namespace SolroNo.Services.Implementation
                 }
 
                 // For other exceptions the body is re-read as an ErrorDTO to get a server error
-                // message and key; response is null if the exception came before any response
-                // arrived.
-                var fallbackModel = await Deserialize<ErrorDTO>(response);
+                // message and key; when the exception came before any response arrived, its own
+                // message is used.
+                var fallbackModel = response == null ? new DataResponse<ErrorDTO>() : await Deserialize<ErrorDTO>(response);
                 var errorMessage = fallbackModel.ErrorMessage ?? fallbackModel.Data?.Message ?? ex.Message;
 
-                if (response.Content != null)
+                if (response?.Content != null)
                 {
                     Debug.Log("{0} {1} failed, response: {2}", method.Method, path, await response.Content.ReadAsStringAsync());
                 }
@@ -233,7 +239,7 @@ namespace SolroNo.Services.Implementation
                 {
                     ErrorMessage = errorMessage,
                     ErrorKey = fallbackModel.Data?.Key,
-                    IsUnauthorized = response.StatusCode == HttpStatusCode.Unauthorized
+                    IsUnauthorized = response?.StatusCode == HttpStatusCode.Unauthorized
                 };
             }
         }
@@ -313,7 +319,7 @@ namespace SolroNo.Services.Implementation
                 { "client_id", "appClient" },
             };
 
-            // Goes through SendAsync itself; a 401 here can recurse into another refresh.
+            // Goes through SendAsync itself, which refreshes no further on a 401 from this endpoint.
             var response = await PostAsync<AuthData>("connect/token", data, default);
 
             if (response.IsSuccess)
