@@ -165,9 +165,10 @@ namespace SolroNo.Services.Implementation
                 {
                     var requestUri = new Uri(ApiUrl + path);
 
-                    HttpRequestMessage request = new HttpRequestMessage(method, requestUri) { Content = body == null ? null : new ByteArrayContent(body) };
+                    HttpRequestMessage request = new HttpRequestMessage(method, requestUri);
                     if (body != null)
                     {
+                        request.Content = new ByteArrayContent(body);
                         request.Content.Headers.ContentType = content.Headers.ContentType;
                     }
                     Debug.Log("Request {0}", path);
