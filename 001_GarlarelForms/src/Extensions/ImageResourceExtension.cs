@@ -3,7 +3,7 @@ using System.Reflection;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-namespace Garlarel.Forms.Test {
+namespace Garlarel.Forms.Extensions {
 	[ContentProperty("Source")]
 	public class ImageResourceExtension : Xamarin.Forms.Xaml.IMarkupExtension {
 		public string Source { get; set; }
@@ -18,9 +18,7 @@ namespace Garlarel.Forms.Test {
 			if (Source == null)
 				return null;
 
-			var imageSource = ImageSource.FromResource(Source, typeof(ImageResourceExtension).GetTypeInfo().Assembly);
-
-			return imageSource;
+			return ImageSource.FromResource(Source, typeof(ImageResourceExtension).GetTypeInfo().Assembly);
 		}
 	}
 }
