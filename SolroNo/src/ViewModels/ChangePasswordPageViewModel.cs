@@ -6,6 +6,7 @@ using Prism.Navigation;
 using Prism.Services;
 using SolroNo.Resources;
 using SolroNo.Core.Command;
+using SolroNo.Core.Constants;
 using SolroNo.Models;
 using SolroNo.Services;
 using Xamarin.Essentials;
@@ -173,7 +174,7 @@ namespace SolroNo.ViewModels
 
             // At least 8 characters, with at least one letter and one digit. Example: "abcdefgh"
             // fails and "abcdefg1" passes.
-            if (NewPassword.Length < 8)
+            if (NewPassword.Length < Constant.MinimumPasswordLength)
             {
                 popupDialogService.PromptAsync(Strings.IncorrectFields, Strings.PasswordMinLength ?? "");
                 return false;

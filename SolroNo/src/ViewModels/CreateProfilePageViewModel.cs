@@ -6,6 +6,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using SolroNo.Core.Command;
+using SolroNo.Core.Constants;
 using SolroNo.Helpers;
 using SolroNo.Models;
 using SolroNo.Services;
@@ -256,14 +257,7 @@ namespace SolroNo.ViewModels
 
 		async Task<bool> AskBeforeLeaving()
 		{
-			var result = await popupDialogService.ConfirmAsync(Resources.Strings.Confirmation, Resources.Strings.RegistrationConfirmation);
-
-			if (result == true)
-			{
-				return true;
-			}
-
-			return false;
+			return await popupDialogService.ConfirmAsync(Resources.Strings.Confirmation, Resources.Strings.RegistrationConfirmation);
 		}
 
 		async void Register()
@@ -462,7 +456,7 @@ namespace SolroNo.ViewModels
 
 			// Example: "abc12345" passes, with 8 characters, a letter and a digit. "abcdefgh"
 			// fails the next check.
-			if (Password.Length < 8)
+			if (Password.Length < Constant.MinimumPasswordLength)
 			{
 				await popupDialogService.PromptAsync(Resources.Strings.IncorrectFields, $"{Resources.Strings.PasswordMinLength}");
 				return false;

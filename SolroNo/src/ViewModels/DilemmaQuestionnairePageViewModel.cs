@@ -120,9 +120,9 @@ namespace SolroNo.ViewModels
 
                     // Completed subjects are collected first and removed in a second loop, because
                     // removing from a List while enumerating it with foreach throws.
-                    foreach (var remove in completedDilemmas)
+                    foreach (var completed in completedDilemmas)
                     {
-                        DilemmaSubjects.Remove(remove);
+                        DilemmaSubjects.Remove(completed);
                     }
 
                     // InsertRange keeps the completed subjects in the same relative order they had
@@ -229,7 +229,7 @@ namespace SolroNo.ViewModels
         /// </summary>
         private ObservableCollection<Goal> GenerateGoals()
         {
-            var goals = new ObservableCollection<Goal>
+            return new ObservableCollection<Goal>
             {
                 new Goal{Column = 0, Row = 0, GoalNo = 1},
                 new Goal{Column = 1, Row = 0, GoalNo = 2},
@@ -249,8 +249,6 @@ namespace SolroNo.ViewModels
                 new Goal{Column = 0, Row = 5, GoalNo = 16},
                 new Goal{Column = 1, Row = 5, GoalNo = 17},
             };
-
-            return goals;
         }
 
         private async void HandleTappedDilemmaChanged()

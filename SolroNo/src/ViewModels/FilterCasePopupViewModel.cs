@@ -27,15 +27,15 @@ namespace SolroNo.ViewModels {
             // The grid is only built on a fresh navigation; otherwise the current selection is
             // kept.
             if (parameters.GetNavigationMode () == NavigationMode.New) {
-                IEnumerable<Goal> generateGoals = GenerateGoals ();
+                IEnumerable<Goal> goals = GenerateGoals ();
                 if (parameters.ContainsKey ("oldList")) {
                     // The as cast yields null for a value of another type; PreserveFilter then
                     // leaves every goal unselected.
                     IEnumerable<Goal> oldList = parameters["oldList"] as IEnumerable<Goal>;
-                    PreserveFilter (generateGoals, oldList);
+                    PreserveFilter (goals, oldList);
                 }
 
-                FilterList = new List<Goal> (generateGoals);
+                FilterList = new List<Goal> (goals);
                 // IsCleared starts true when nothing is preselected, so the first toggle selects
                 // all.
                 IsCleared = FilterList.All (e => e.IsSelected == false);
@@ -94,7 +94,7 @@ namespace SolroNo.ViewModels {
         /// a short last row at column 1.
         /// </summary>
         private IEnumerable<Goal> GenerateGoals () {
-            List<Goal> goalList = new List<Goal> {
+            return new List<Goal> {
                 new Goal {
                 Column = 0,
                 Row = 0,
@@ -182,8 +182,6 @@ namespace SolroNo.ViewModels {
                 LocalImageName = Images.IcGoal17
             }
             };
-
-            return goalList;
         }
 
         public List<Goal> FilterList {

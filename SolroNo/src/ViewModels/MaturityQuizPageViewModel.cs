@@ -84,7 +84,7 @@ namespace SolroNo.ViewModels
 
             if (parameters.GetNavigationMode() == NavigationMode.New)
             {
-                var mattericAreas = new List<MaturityArea>();
+                var areas = new List<MaturityArea>();
                 if (parameters.ContainsKey("fromFavorites"))
                 {
                     ResultSaved = (Boolean)parameters["fromFavorites"];
@@ -92,21 +92,21 @@ namespace SolroNo.ViewModels
 
                 if (parameters.ContainsKey("MaturityAreas"))
                 {
-                    mattericAreas = (List<MaturityArea>)parameters["MaturityAreas"];
+                    areas = (List<MaturityArea>)parameters["MaturityAreas"];
                 }
                 else
                 {
-                    mattericAreas = (await maturityService.GetAreas()).Data;
+                    areas = (await maturityService.GetAreas()).Data;
                 }
 
                 // Areas are numbered from 1 in the order they were given, not from their Id.
                 var count = 1;
-                foreach (var item in mattericAreas)
+                foreach (var item in areas)
                 {
                     item.Count = count;
                     count++;
                 }
-                foreach (var item in mattericAreas)
+                foreach (var item in areas)
                 {
                     item.HasChevron = true;
                     item.Color = Color.Black;
@@ -114,12 +114,12 @@ namespace SolroNo.ViewModels
 
                 // This extra entry has no questions and stands for the results step. Next and the
                 // result colouring rely on it being last.
-                mattericAreas.Add(new MaturityArea
+                areas.Add(new MaturityArea
                 {
                     Name = "Your score compared"
                 });
 
-                MaturityAreas = new ObservableCollection<MaturityArea>(mattericAreas);
+                MaturityAreas = new ObservableCollection<MaturityArea>(areas);
                 // index is 0 on a new page, so the quiz starts at the first area's first question.
                 // That area must have at least one question or First() throws.
                 SelectedMaturity = MaturityAreas[index];

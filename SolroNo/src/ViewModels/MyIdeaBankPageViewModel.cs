@@ -372,14 +372,13 @@ namespace SolroNo.ViewModels
             }
             FavoriteTappedCommand.IsActive = true;
 
-            var type = item.Type;
-            switch (type)
+            switch (item.Type)
             {
                 case FavoriteType.Case:
                     {
                         // Builds a Case from the favorite's fields, so CasePage can open without
                         // another fetch; fromFavorites tells the target where it came from.
-                        var c = new Case
+                        var favoriteCase = new Case
                         {
                             Id = item.Id,
                             MainGoal = item.GoalNumber,
@@ -393,7 +392,7 @@ namespace SolroNo.ViewModels
                             IsGoalFlaggedAsHelpful = item.IsGoalFlaggedAsHelpful
                         };
                         var parameters = new ParameterBuilder()
-                            .Add("case", c)
+                            .Add("case", favoriteCase)
                             .Add("fromFavorites", true)
                             .Build();
                         await NavigationService.NavigateAsync("CasePage", parameters);
@@ -402,19 +401,19 @@ namespace SolroNo.ViewModels
 
 
                 case FavoriteType.Goal:
-                    var parameters1 = new ParameterBuilder()
+                    var goalParameters = new ParameterBuilder()
                         .Add("goalNumber", item.GoalNumber)
                         .Add("fromFavorites", true)
                         .Build();
-                    await NavigationService.NavigateAsync("GoalPage", parameters1);
+                    await NavigationService.NavigateAsync("GoalPage", goalParameters);
                     break;
 
                 case FavoriteType.Maturity:
-                    var parameters2 = new ParameterBuilder()
+                    var maturityParameters = new ParameterBuilder()
                         .Add("maturityScore", item.Score)
                         .Add("fromFavorites", true)
                         .Build();
-                    await NavigationService.NavigateAsync("MaturityQuizPage", parameters2);
+                    await NavigationService.NavigateAsync("MaturityQuizPage", maturityParameters);
                     break;
             }
             FavoriteTappedCommand.IsActive = false;

@@ -554,9 +554,9 @@ namespace SolroNo.ViewModels
             try
             {
                 LogoutCommand.IsActive = true;
-                var logoutResponse = await popupDialogService.ConfirmAsync(Strings.Confirmation, Strings.LogoutConfirmation);
+                var confirmed = await popupDialogService.ConfirmAsync(Strings.Confirmation, Strings.LogoutConfirmation);
 
-                if (!logoutResponse)
+                if (!confirmed)
                 {
                     // Declining the confirmation leaves the session untouched; finally still
                     // restores the status bar and clears IsActive.

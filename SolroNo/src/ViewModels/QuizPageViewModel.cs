@@ -414,9 +414,9 @@ namespace SolroNo.ViewModels
 
 
         #region -- Private helpers --
-        QuestionState BoolToState(bool submittedAnswer)
+        QuestionState BoolToState(bool isCorrect)
         {
-            return submittedAnswer ? QuestionState.Correct : QuestionState.Wrong;
+            return isCorrect ? QuestionState.Correct : QuestionState.Wrong;
         }
 
         async Task<bool> AskBeforeLeaving()
@@ -424,7 +424,7 @@ namespace SolroNo.ViewModels
             // The prompt is shown unless the quiz is completed and the user is signed in. When the
             // popup returns false, navigation is cancelled.
             return QuestionNumber != Strings.QuizCompleted || !await authService.IsLoggedIn() ?
-                    await popupDialogService.ConfirmAsync(Strings.Confirmation, Strings.QuizConfirmation) : await Task.FromResult(true);
+                    await popupDialogService.ConfirmAsync(Strings.Confirmation, Strings.QuizConfirmation) : true;
         }
 
         /// <summary>
