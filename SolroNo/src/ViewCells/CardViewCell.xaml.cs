@@ -10,7 +10,7 @@ namespace SolroNo.ViewCells
     {
         public CardViewCell()
         {
-            // Must run first, since label1 and label2 are set by the XAML load.
+            // Must run first, since goalNumberLabel and goalTitleLabel are set by the XAML load.
             InitializeComponent();
 
             DisplayInfo displayInfo = DeviceDisplay.MainDisplayInfo;
@@ -24,8 +24,8 @@ namespace SolroNo.ViewCells
             // their sizes.
             if (screenWidth <= 320)
             {
-                label1.FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label));
-                label2.FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label));
+                goalNumberLabel.FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label));
+                goalTitleLabel.FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label));
             }
         }
     }

@@ -17,7 +17,7 @@ namespace SolroNo.Views
             // width.
             for (var i = 0; i < 3; i++)
             {
-                filterContainer.ColumnDefinitions.Add(new ColumnDefinition
+                goalsGrid.ColumnDefinitions.Add(new ColumnDefinition
                 {
                     Width = GridLength.Star
                 });
@@ -56,10 +56,10 @@ namespace SolroNo.Views
 
             // One 90-unit row per started group of three goals: 7 goals gives Math.Ceiling(7/3.0)
             // = 3 rows. The rows are built anew, so a later Goals change replaces the earlier ones.
-            filterContainer.RowDefinitions.Clear();
+            goalsGrid.RowDefinitions.Clear();
             for (var i = 0; i < Math.Ceiling(count.Value/3.0); i++)
             {
-                filterContainer.RowDefinitions.Add(new RowDefinition
+                goalsGrid.RowDefinitions.Add(new RowDefinition
                 {
                     Height = 90
                 });

@@ -30,16 +30,16 @@ namespace SolroNo.Views
             {
                 if ((sender as ViewModels.DashboardPageViewModel).IsLoading)
                 {
-                    // In the XAML, listView names the page itself, so visibility and opacity here
-                    // apply to the whole page.
-                    listView.IsVisible = false;
+                    // page names the page itself, so visibility and opacity here apply to the
+                    // whole page.
+                    page.IsVisible = false;
                 }
                 else
                 {
-                    listView.IsVisible = true;
+                    page.IsVisible = true;
                     // Reset to transparent so each fade starts from zero.
-                    listView.Opacity = 0;
-                    listView.FadeTo(1, 500, Easing.CubicOut);
+                    page.Opacity = 0;
+                    page.FadeTo(1, 500, Easing.CubicOut);
                 }
             }
         }

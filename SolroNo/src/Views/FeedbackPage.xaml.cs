@@ -20,7 +20,7 @@ namespace SolroNo.Views
             {
                 // Scrolls down 90 units, as the scroll is awaited nowhere; the handler runs on
                 // every focus and only on iOS.
-                sv.ScrollToAsync(0, 90, true);
+                scrollView.ScrollToAsync(0, 90, true);
             }
         }
 

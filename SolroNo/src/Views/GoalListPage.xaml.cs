@@ -10,12 +10,12 @@ namespace SolroNo.Views
 
             // adding columns and rows for the fixed size goals
             for(int x = 0; x < 3; x++)
-                filterContainer.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                goalsGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
              // Six fixed 90-unit rows with three columns give room for 18 tiles; an item whose Row
              // exceeds 5 overlaps the last row.
              for(int x = 0; x < 6; x++)
-                filterContainer.RowDefinitions.Add(new RowDefinition { Height = 90 } );
+                goalsGrid.RowDefinitions.Add(new RowDefinition { Height = 90 } );
         }
 
     }

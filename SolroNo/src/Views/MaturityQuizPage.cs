@@ -79,11 +79,11 @@ namespace SolroNo.Views
                     return;
 
                 var strokeWidth = 1.5f;
-                var color1 = SKColors.DarkGray;
-                var color2 = SKColor.FromHsl(163, 35, 90);
-                var color3 = SKColor.FromHsl(30, 75, 52);
-                var maxScore = 30d;
-                var maxScoreCopy = maxScore;
+                var gridColor = SKColors.DarkGray;
+                var averageColor = SKColor.FromHsl(163, 35, 90);
+                var scoreColor = SKColor.FromHsl(30, 75, 52);
+                var radius = 30d;
+                var innerRadius = radius;
                 var totalStrokes = 6;
                 var strokeValue = 11.5;
                 // Ring spacing in surface pixels. At a density of 2, the six rings have radii 30,
@@ -91,7 +91,7 @@ namespace SolroNo.Views
                 var unitValue = strokeValue * DeviceDisplay.MainDisplayInfo.Density;
                 // The center is the paint surface's own, in its pixels, wherever the view sits in its
                 // parent.
-                var center = (e.Info.Width / 2d, e.Info.Height / 2d);
+                var center = (x: e.Info.Width / 2d, y: e.Info.Height / 2d);
                 var canvas = e.Surface.Canvas;
                 canvas.Clear();
 
@@ -112,7 +112,7 @@ namespace SolroNo.Views
                     {
                         // Vertex s lies at s × 60 degrees. Because the y axis points down, the
                         // vertices run clockwise starting from the right.
-                        polygonCoordinatesStroke[s] = (center.Item1 + maxScore * Math.Cos(s * 60 * Math.PI / 180), center.Item2 + maxScore * Math.Sin(s * 60 * Math.PI / 180));
+                        polygonCoordinatesStroke[s] = (center.x + radius * Math.Cos(s * 60 * Math.PI / 180), center.y + radius * Math.Sin(s * 60 * Math.PI / 180));
                     }
 
                     // Every ring is added to one shared path as its own closed subpath, so a
@@ -127,17 +127,17 @@ namespace SolroNo.Views
                     polygonStroke.Close();
 
                     // The next ring is one density-scaled unit farther out than this one.
-                    maxScore += unitValue;
+                    radius += unitValue;
                 }
 
                 canvas.DrawPath(polygonStroke, paintStroke);
                 // The base radius is restored so the next shape starts from the innermost ring.
-                maxScore = maxScoreCopy;
+                radius = innerRadius;
 
                 var paintUserAverageScore = new SKPaint
                 {
                     Style = SKPaintStyle.StrokeAndFill,
-                    Color = color2,
+                    Color = averageColor,
                     StrokeWidth = strokeWidth,
                     IsAntialias = true
                 };
@@ -154,13 +154,13 @@ namespace SolroNo.Views
                         // to 5 matches no ring and leaves that vertex at (0, 0).
                         if (Math.Round(viewModel.Average[c].Value) == s)
                         {
-                            polygonCoordinatesUserAverageScore[c] = (center.Item1 + maxScore * Math.Cos(c * 60 * Math.PI / 180), center.Item2 + maxScore * Math.Sin(c * 60 * Math.PI / 180));
+                            polygonCoordinatesUserAverageScore[c] = (center.x + radius * Math.Cos(c * 60 * Math.PI / 180), center.y + radius * Math.Sin(c * 60 * Math.PI / 180));
                         }
                     }
 
                     // The radius advances once per ring whether or not any vertex matched, so ring
                     // s always has the same radius as grid ring s.
-                    maxScore += unitValue;
+                    radius += unitValue;
                 }
 
                 polygonUserAverageScore.MoveTo((float)polygonCoordinatesUserAverageScore[0].x, (float)polygonCoordinatesUserAverageScore[0].y);
@@ -174,12 +174,12 @@ namespace SolroNo.Views
                 // The average area is filled before the grid is drawn, so the grid lines stay
                 // visible on top of the fill.
                 canvas.DrawPath(polygonUserAverageScore, paintUserAverageScore);
-                maxScore = maxScoreCopy;
+                radius = innerRadius;
 
                 paintStroke = new SKPaint
                 {
                     Style = SKPaintStyle.Stroke,
-                    Color = color1,
+                    Color = gridColor,
                     StrokeWidth = strokeWidth,
                     IsAntialias = true
                 };
@@ -191,7 +191,7 @@ namespace SolroNo.Views
                 {
                     for (int s = 0; s < 6; s++)
                     {
-                        polygonCoordinatesStroke[s] = (center.Item1 + maxScore * Math.Cos(s * 60 * Math.PI / 180), center.Item2 + maxScore * Math.Sin(s * 60 * Math.PI / 180));
+                        polygonCoordinatesStroke[s] = (center.x + radius * Math.Cos(s * 60 * Math.PI / 180), center.y + radius * Math.Sin(s * 60 * Math.PI / 180));
                     }
 
                     polygonStroke.MoveTo((float)polygonCoordinatesStroke[0].x, (float)polygonCoordinatesStroke[0].y);
@@ -203,18 +203,18 @@ namespace SolroNo.Views
 
                     polygonStroke.Close();
 
-                    maxScore += unitValue;
+                    radius += unitValue;
                 }
 
                 // The grid is drawn again here, after the average fill and before the user's score
                 // outline.
                 canvas.DrawPath(polygonStroke, paintStroke);
-                maxScore = maxScoreCopy;
+                radius = innerRadius;
 
                 var paintUserScore = new SKPaint
                 {
                     Style = SKPaintStyle.Stroke,
-                    Color = color3,
+                    Color = scoreColor,
                     StrokeWidth = 4,
                     IsAntialias = true
                 };
@@ -230,11 +230,11 @@ namespace SolroNo.Views
                         // vertex. Any other value leaves that vertex at the default (0, 0).
                         if (viewModel.Score[c].Value == s)
                         {
-                            polygonCoordinatesUserScore[c] = (center.Item1 + maxScore * Math.Cos(c * 60 * Math.PI / 180), center.Item2 + maxScore * Math.Sin(c * 60 * Math.PI / 180));
+                            polygonCoordinatesUserScore[c] = (center.x + radius * Math.Cos(c * 60 * Math.PI / 180), center.y + radius * Math.Sin(c * 60 * Math.PI / 180));
                         }
                     }
 
-                    maxScore += unitValue;
+                    radius += unitValue;
                 }
 
                 polygonUserScore.MoveTo((float)polygonCoordinatesUserScore[0].x, (float)polygonCoordinatesUserScore[0].y);
