@@ -16,6 +16,7 @@ using Microsoft.AppCenter;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms.Xaml;
+using SolroNo.Constants;
 
 [assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 
@@ -126,19 +127,18 @@ namespace SolroNo
         /// </summary>
         private void CheckClearSecureStorage()
         {
-            var barrelId = "SolroNo";
-            MonkeyCache.SQLite.Barrel.ApplicationId = barrelId;
+            MonkeyCache.SQLite.Barrel.ApplicationId = "SolroNo";
 
             //if they deleted the app the cache gets wiped 
             //but the secure storage stuff does not
             //so check for something in the cache, if
             //it's not there you reinstalled or deleted the
             //app so wipe it all out
-            var lst = MonkeyCache.SQLite.Barrel.Current.Get<List<Case>>("GetCase");
+            var cachedCases = MonkeyCache.SQLite.Barrel.Current.Get<List<Case>>(CacheKeys.GetCase);
             // A null "GetCase" entry means the cache is empty, which is taken as a fresh install
             // or reinstall. It also holds when the case list simply was never cached, so secure
             // storage is cleared then too.
-            if (lst == null)
+            if (cachedCases == null)
             {
                 SecureStorage.RemoveAll();
             }

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using SolroNo.Core.DTO;
 using SolroNo.Models;
 using Newtonsoft.Json;
+using SolroNo.Constants;
 
 namespace SolroNo.Services.Implementation
 {
@@ -44,7 +45,7 @@ namespace SolroNo.Services.Implementation
 
         public async Task<DataResponse<User>> GetUserDetails(bool forceRefresh, CancellationToken cancellationToken)
         {
-            var key = "UserDetails";
+            var key = CacheKeys.UserDetails;
             // Only a successful response is cached, so a failed fetch never overwrites a good
             // cached user.
             async Task<DataResponse<User>> getData()
@@ -79,7 +80,7 @@ namespace SolroNo.Services.Implementation
         {
             var response = await httpService.PostAsync<bool>("api/user/update", command, cancellationToken);
             if (response.Data)
-                cachingService.Empty("UserDetails");
+                cachingService.Empty(CacheKeys.UserDetails);
             return response;
         }
 
@@ -92,18 +93,18 @@ namespace SolroNo.Services.Implementation
 
         public async Task<DataResponse<List<Favorite>>> GetFavorites(bool forceRefresh, CancellationToken cancellationToken = default)
         {
-            string key = "GetFavorites";
+            string key = CacheKeys.GetFavorites;
             // Flattens the three favourite lists from the server into one list of Favorite items.
             async Task<DataResponse<List<Favorite>>> request()
             {
                 var resp = await httpService.GetAsync<FavoritesDTO>("api/user/get_favorites", cancellationToken);
                 if (resp.IsSuccess)
                 {
-                    var data1 = resp.Data;
+                    var favorites = resp.Data;
 
-                    var dataCase = data1.FavoriteCases;
-                    var dataGoals = data1.FavoriteGoals;
-                    var dataMaturity = data1.SavedMaturityScores;
+                    var dataCase = favorites.FavoriteCases;
+                    var dataGoals = favorites.FavoriteGoals;
+                    var dataMaturity = favorites.SavedMaturityScores;
                     // The capacity ignores the maturity entry, so the list may grow once; this
                     // only affects allocation, not the result.
                     List<Favorite> items = new List<Favorite>(dataCase.Count + dataGoals.Count);
@@ -142,9 +143,9 @@ namespace SolroNo.Services.Implementation
             if (forceRefresh)
                 return await request();
 
-            var c = cachingService.Get<DataResponse<List<Favorite>>>(key);
-            if (c != null)
-                return c;
+            var cached = cachingService.Get<DataResponse<List<Favorite>>>(key);
+            if (cached != null)
+                return cached;
 
             return await request();
         }
@@ -153,47 +154,47 @@ namespace SolroNo.Services.Implementation
         /// Description and Description2 hold JSON arrays of CaseContent, which are parsed here into
         /// the two content lists.
         /// </summary>
-        internal static Favorite GetFavoriteFromCase(CaseStudiesDTO c)
+        internal static Favorite GetFavoriteFromCase(CaseStudiesDTO caseStudy)
         {
             return new Favorite(FavoriteType.Case)
             {
-                Id = c.Id,
-                GoalNumber = c.MainGoal,
-                Company = c.Company,
-                Color = c.Color,
-                Tagline = c.Tagline,
-                Goals = c.Goals,
-                IsFavorite = c.IsFlagged,
-                Segments = c.Segments,
-                CaseContents1 = Newtonsoft.Json.JsonConvert.DeserializeObject<List<CaseContent>>(c.Description),
-                CaseContents2 = Newtonsoft.Json.JsonConvert.DeserializeObject<List<CaseContent>>(c.Description2),
-                IsGoalFlaggedAsHelpful = c.IsGoalFlaggedAsHelpful,
-                PdfPath = c.PdfPath,
-                IsRead = c.IsRead
+                Id = caseStudy.Id,
+                GoalNumber = caseStudy.MainGoal,
+                Company = caseStudy.Company,
+                Color = caseStudy.Color,
+                Tagline = caseStudy.Tagline,
+                Goals = caseStudy.Goals,
+                IsFavorite = caseStudy.IsFlagged,
+                Segments = caseStudy.Segments,
+                CaseContents1 = Newtonsoft.Json.JsonConvert.DeserializeObject<List<CaseContent>>(caseStudy.Description),
+                CaseContents2 = Newtonsoft.Json.JsonConvert.DeserializeObject<List<CaseContent>>(caseStudy.Description2),
+                IsGoalFlaggedAsHelpful = caseStudy.IsGoalFlaggedAsHelpful,
+                PdfPath = caseStudy.PdfPath,
+                IsRead = caseStudy.IsRead
             };
         }
 
-        internal static Favorite GetFavoriteFromGoal(GoalsDTO g)
+        internal static Favorite GetFavoriteFromGoal(GoalsDTO goal)
         {
             return new Favorite(FavoriteType.Goal)
             {
-                Id = g.Id,
-                GoalNumber = g.GoalNo,
-                Title = g.Title,
-                Color = g.Color,
-                IsFavorite = g.IsFlaggedAsHelpful,
-                Url = g.Url
+                Id = goal.Id,
+                GoalNumber = goal.GoalNo,
+                Title = goal.Title,
+                Color = goal.Color,
+                IsFavorite = goal.IsFlaggedAsHelpful,
+                Url = goal.Url
             };
         }
 
         /// <summary>
         /// All saved maturity areas are collected into the Score list of one Favorite.
         /// </summary>
-        internal static Favorite GetFavoriteFromMaturityScores(List<MaturityScoreDTO> m)
+        internal static Favorite GetFavoriteFromMaturityScores(List<MaturityScoreDTO> maturityScores)
         {
             return new Favorite(FavoriteType.Maturity)
             {
-                Score = m.Select(e => new MaturityScore
+                Score = maturityScores.Select(e => new MaturityScore
                 {
                     AreaName = e.AreaName,
                     Average = e.Average,

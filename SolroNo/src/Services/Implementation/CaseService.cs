@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using SolroNo.Models;
+using SolroNo.Constants;
 
 namespace SolroNo.Services.Implementation
 {
@@ -21,7 +22,7 @@ namespace SolroNo.Services.Implementation
 
         public async Task<DataResponse<List<Case>>> GetCaseList(bool forceRefresh, CancellationToken cancellationToken)
         {
-            var key = "GetCase";
+            var key = CacheKeys.GetCase;
 
             async Task<DataResponse<List<Case>>> request() 
             {
@@ -50,9 +51,9 @@ namespace SolroNo.Services.Implementation
             if (forceRefresh) 
                 return await request();
 
-            var c = cachingService.Get<List<Case>>(key);
-            if (c != null) 
-                return new DataResponse<List<Case>> { Data = c };
+            var cached = cachingService.Get<List<Case>>(key);
+            if (cached != null) 
+                return new DataResponse<List<Case>> { Data = cached };
 
             return await request();
         }
@@ -65,7 +66,7 @@ namespace SolroNo.Services.Implementation
 
         public async Task<DataResponse<List<Case>>> GetSavedCases(bool forceRefresh, CancellationToken cancellationToken)
         {
-            var key = "SavedCases";
+            var key = CacheKeys.SavedCases;
 
             async Task<DataResponse<List<Case>>> request()
             {
@@ -88,9 +89,9 @@ namespace SolroNo.Services.Implementation
             if (forceRefresh)
                 return await request();
 
-            var c = cachingService.Get<List<Case>>(key);
-            if (c != null)
-                return new DataResponse<List<Case>> { Data = c };
+            var cached = cachingService.Get<List<Case>>(key);
+            if (cached != null)
+                return new DataResponse<List<Case>> { Data = cached };
 
             return await request();
         }

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using SolroNo.Core.Command;
 using SolroNo.Core.DTO;
 using SolroNo.Models;
+using SolroNo.Constants;
 
 namespace SolroNo.Services.Implementation
 {
@@ -34,7 +35,7 @@ namespace SolroNo.Services.Implementation
                 if (result.IsSuccess)
                 {
                     // Yeah these are really subjects with dilemmas in them actually,
-                    cachingService.Add("GetDilemmas", result.Data);
+                    cachingService.Add(CacheKeys.GetDilemmas, result.Data);
                 }
 
                 return result;
@@ -47,7 +48,7 @@ namespace SolroNo.Services.Implementation
                 return await getSubjectsFromApi();
             }
 
-            var fromCache = cachingService.Get<List<DilemmaSubject>>("GetDilemmas");
+            var fromCache = cachingService.Get<List<DilemmaSubject>>(CacheKeys.GetDilemmas);
 
             // A cached empty list still counts as a hit, so only a missing entry triggers a fetch.
             if (fromCache != null)
@@ -77,7 +78,7 @@ namespace SolroNo.Services.Implementation
         /// </summary>
         public void SaveDilemmaAnswered(List<DilemmaSubject> dilemmaSubjects) 
         {
-            cachingService.Add("GetDilemmas", dilemmaSubjects);
+            cachingService.Add(CacheKeys.GetDilemmas, dilemmaSubjects);
         }
 
         /// <summary>
@@ -86,18 +87,18 @@ namespace SolroNo.Services.Implementation
         /// </summary>
         public async void SubmitDilemmasAnswered() 
         {
-            var antwoordensobject = cachingService.Get<List<DilemmaSubject>>("GetDilemmas");
+            var cachedSubjects = cachingService.Get<List<DilemmaSubject>>(CacheKeys.GetDilemmas);
 
-            if (antwoordensobject == null)
+            if (cachedSubjects == null)
                 return;
 
-            foreach (var count in antwoordensobject)
+            foreach (var subject in cachedSubjects)
             {
-                foreach (DilemmaDTO dilemmas in count.Dilemmas)
+                foreach (DilemmaDTO dilemma in subject.Dilemmas)
                 {
-                    if (dilemmas.IsSelected)
+                    if (dilemma.IsSelected)
                     {
-                        await SelectDilemma(dilemmas.Id);
+                        await SelectDilemma(dilemma.Id);
                     }
              
                 }

@@ -6,6 +6,7 @@ using System.Web;
 using Newtonsoft.Json;
 using SolroNo.Core;
 using SolroNo.Models;
+using SolroNo.Constants;
 
 
 namespace SolroNo.Services.Implementation
@@ -46,7 +47,7 @@ namespace SolroNo.Services.Implementation
                         goal.TargetList = JsonConvert.DeserializeObject<List<Goal.Target>>(goal.Targets);
                         goal.FactList = JsonConvert.DeserializeObject<List<Goal.Fact>>(goal.Facts);
                     }
-                    cachingService.Add("GetGoals", result.Data);
+                    cachingService.Add(CacheKeys.GetGoals, result.Data);
                 }
 
                 return result;
@@ -57,7 +58,7 @@ namespace SolroNo.Services.Implementation
                 return await GetGoalsFromApi();
             }
 
-            var fromCache = cachingService.Get<List<Goal>>("GetGoals");
+            var fromCache = cachingService.Get<List<Goal>>(CacheKeys.GetGoals);
 
             if (fromCache != null)
             {
@@ -71,17 +72,17 @@ namespace SolroNo.Services.Implementation
         }
 
         /// <summary>
-        /// Each goal is cached separately under its own key, e.g. id 7 uses "GoalNumber7".
+        /// Each goal is cached separately under its own key, e.g. number 7 uses "GoalNumber7".
         /// </summary>
-        public async Task<DataResponse<Goal>> GetGoalByNumber(int id, bool forceRefresh, CancellationToken cancellationToken)
+        public async Task<DataResponse<Goal>> GetGoalByNumber(int number, bool forceRefresh, CancellationToken cancellationToken)
         {
-            var Key = "GoalNumber" + id.ToString();
+            var key = CacheKeys.GoalNumber + number.ToString();
             
             async Task<DataResponse<Goal>> GetGoalFromAPI()
             {
-                // Builds the query string with proper escaping, giving "id=7" for id 7.
+                // Builds the query string with proper escaping, giving "id=7" for number 7.
                 NameValueCollection query = HttpUtility.ParseQueryString(string.Empty);
-                query["id"] = id.ToString();
+                query["id"] = number.ToString();
 
                 // No cancellation token is passed here, so this request cannot be cancelled
                 // through the method's token.
@@ -93,7 +94,7 @@ namespace SolroNo.Services.Implementation
                     Goal goalFromApi = result.Data;
                     goalFromApi.TargetList = JsonConvert.DeserializeObject<List<Goal.Target>>(goalFromApi.Targets);
                     goalFromApi.FactList = JsonConvert.DeserializeObject<List<Goal.Fact>>(goalFromApi.Facts);
-                    cachingService.Add(Key, result.Data);
+                    cachingService.Add(key, result.Data);
                 }
                 
 
@@ -106,7 +107,7 @@ namespace SolroNo.Services.Implementation
                 return await GetGoalFromAPI();
             }
 
-            var fromCache = cachingService.Get<Goal>(Key);
+            var fromCache = cachingService.Get<Goal>(key);
 
             if (fromCache != null)
             {

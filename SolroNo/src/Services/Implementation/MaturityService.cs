@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using SolroNo.Core.DTO;
 using SolroNo.Models;
 using SolroNo.Core;
+using SolroNo.Constants;
 
 namespace SolroNo.Services.Implementation
 {
@@ -44,7 +45,7 @@ namespace SolroNo.Services.Implementation
                             Points = e.Points
                         }).ToList();
                     }
-                    cachingService.Add("GetMaturity", result.Data);
+                    cachingService.Add(CacheKeys.GetMaturity, result.Data);
                 }
 
                 return result;
@@ -55,7 +56,7 @@ namespace SolroNo.Services.Implementation
                 return await getAreasFromApi();
             }
 
-            var fromCache = cachingService.Get<List<MaturityArea>>("GetMaturity");
+            var fromCache = cachingService.Get<List<MaturityArea>>(CacheKeys.GetMaturity);
 
             if (fromCache != null)
             {
@@ -92,7 +93,7 @@ namespace SolroNo.Services.Implementation
 
                 if (result.IsSuccess)
                 {
-                    cachingService.Add("GetScore", result.Data);
+                    cachingService.Add(CacheKeys.GetScore, result.Data);
                 }
 
                 return result;
@@ -105,7 +106,7 @@ namespace SolroNo.Services.Implementation
 
             // The score cache is shared across tokens, so a cached score from one token is
             // returned for another unless forceRefresh is set.
-            var fromCache = cachingService.Get<List<MaturityScore>>("GetScore");
+            var fromCache = cachingService.Get<List<MaturityScore>>(CacheKeys.GetScore);
 
             if (fromCache != null)
             {
@@ -131,14 +132,14 @@ namespace SolroNo.Services.Implementation
         {
             var guid = System.Guid.NewGuid().ToString();
 
-            cachingService.Add("GuidScore", guid);
+            cachingService.Add(CacheKeys.GuidScore, guid);
 
             return guid;
         }
 
         public string GetSavedToken()
         {
-            return cachingService.Get<string>("GuidScore");
+            return cachingService.Get<string>(CacheKeys.GuidScore);
         }
 
         public async Task<DataResponse<Response>> UnsaveScore(CancellationToken cancellationToken = default)

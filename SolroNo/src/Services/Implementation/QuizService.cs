@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using SolroNo.Core;
 using SolroNo.Models;
+using SolroNo.Constants;
 
 namespace SolroNo.Services.Implementation
 {
@@ -34,7 +35,7 @@ namespace SolroNo.Services.Implementation
             }
             else
             {
-                ret = cachingService.Get<DataResponse<QuestionnaireSet>>("Questionnaire");
+                ret = cachingService.Get<DataResponse<QuestionnaireSet>>(CacheKeys.Questionnaire);
                 if (ret != null) return ret;
 
                 ret = await GetAndCacheQuestionnaire(cancellationToken);
@@ -49,7 +50,7 @@ namespace SolroNo.Services.Implementation
 
                 // Only successful responses are cached, so a failed request never hides a good
                 // earlier entry and the next call retries.
-                if (result.IsSuccess) cachingService.Add("Questionnaire", result);
+                if (result.IsSuccess) cachingService.Add(CacheKeys.Questionnaire, result);
 
                 return result;
             }
@@ -63,7 +64,7 @@ namespace SolroNo.Services.Implementation
             CancellationToken cancellationToken = default)
         {
             if (forceRefresh) return await GetAndCacheResult();
-            var result = cachingService.Get<DataResponse<UserQuestionnaire>>("QuizResult");
+            var result = cachingService.Get<DataResponse<UserQuestionnaire>>(CacheKeys.QuizResult);
             if (result != null) return result;
             return await GetAndCacheResult();
         }
@@ -84,7 +85,7 @@ namespace SolroNo.Services.Implementation
         private async Task<DataResponse<UserQuestionnaire>> GetAndCacheResult()
         {
             var result = await httpService.GetAsync<UserQuestionnaire>("api/user/get_answers");
-            if (result.IsSuccess) cachingService.Add("QuizResult", result);
+            if (result.IsSuccess) cachingService.Add(CacheKeys.QuizResult, result);
             return result;
         }
     }
