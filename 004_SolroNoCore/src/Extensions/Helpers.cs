@@ -32,9 +32,8 @@ namespace SolroNo.Core.Extensions
             // ResourceName must be the full resource name inside the assembly of T, e.g.
             // "SolroNo.Core.Resources.Errors". A new manager is built on every call.
             var resManager = new ResourceManager(ResourceName, typeof(T).GetTypeInfo().Assembly);
-            LanguageType languageType = Userlanguage;
 
-            CultureInfo culture = new CultureInfo(((int)languageType).GetCulture());
+            CultureInfo culture = new CultureInfo(((int)Userlanguage).GetCulture());
             return resManager.GetString(Value, culture);
         }
 

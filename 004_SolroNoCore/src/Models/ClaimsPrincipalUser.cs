@@ -40,21 +40,17 @@ namespace SolroNo.Core.Models
                 subClaim = user.Claims.FirstOrDefault(c => c.Type == ClaimsPrincipalUser.NameClaimType)?.Value;
             }
 
-            var userId = subClaim;
-
             if (nameClaim == null)
             {
                 nameClaim = user.Claims.FirstOrDefault(c => c.Type == "username")?.Value;
             }
 
-            var userName = nameClaim;
-
             // Convert.ToInt64 gives 0 when no id claim was found, and throws FormatException for a
             // non-numeric id such as "abc".
             this.User = new ClaimsUser()
             {
-                Id = Convert.ToInt64(userId),
-                UserName = userName
+                Id = Convert.ToInt64(subClaim),
+                UserName = nameClaim
             };
         }
 

@@ -22,40 +22,40 @@ namespace SolroNo.Core.Security
 
             var plaintextBytes = TextEncoding.GetBytes(plaintext);
 
-            var keys = new PayloadComponents(); // Separates out cryptographic components into their own containers
+            var components = new PayloadComponents(); // Separates out cryptographic components into their own containers
 
-            keys.schema = new byte[] { (byte)schemaVersion };
-            keys.options = new byte[] { (byte)this.options };
+            components.schema = new byte[] { (byte)schemaVersion };
+            components.options = new byte[] { (byte)this.options };
             // Fresh random salts and IV on every call, so the same text and password encrypt to
             // different output. The IV is 16 bytes, one AES block.
-            keys.salt = this.generateRandomBytes(8);
-            keys.hmacSalt = this.generateRandomBytes(8);
-            keys.iv = this.generateRandomBytes(16);
+            components.salt = this.generateRandomBytes(8);
+            components.hmacSalt = this.generateRandomBytes(8);
+            components.iv = this.generateRandomBytes(16);
 
             // Derive the symmetric key from the password and salt
-            var symmetricKey = this.generateKey(keys.salt, password);
+            var symmetricKey = this.generateKey(components.salt, password);
 
             // Apply the configured AES mode
             switch (aesMode)
             {
                 case AesMode.CTR:
-                    keys.ciphertext = this.encryptAesCtrLittleEndianNoPadding(plaintextBytes, symmetricKey, keys.iv);
+                    components.ciphertext = this.encryptAesCtrLittleEndianNoPadding(plaintextBytes, symmetricKey, components.iv);
                     break;
                 case AesMode.CBC:
-                    keys.ciphertext = this.encryptAesCbcPkcs7(plaintextBytes, symmetricKey, keys.iv);
+                    components.ciphertext = this.encryptAesCbcPkcs7(plaintextBytes, symmetricKey, components.iv);
                     break;
             }
 
             // HMAC the cryptographic parameters and ciphertext
-            keys.hmac = this.generateHmac(keys, password);
+            components.hmac = this.generateHmac(components, password);
 
             // Assemble the final encrypted payload to return to the user
             var output = new System.Collections.Generic.List<byte>();
             // The layout is header, then ciphertext, then HMAC, and decryption must split it in
             // this same order.
-            output.AddRange(assembleHeader(keys));
-            output.AddRange(keys.ciphertext);
-            output.AddRange(keys.hmac);
+            output.AddRange(assembleHeader(components));
+            output.AddRange(components.ciphertext);
+            output.AddRange(components.hmac);
 
             return Convert.ToBase64String(output.ToArray());
         }
