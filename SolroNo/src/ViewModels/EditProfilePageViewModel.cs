@@ -170,7 +170,7 @@ namespace SolroNo.ViewModels {
         }
 
         private bool ValidateEmail () {
-            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex ("^[a-zA-Z0-9_.+-]+@[a-zA-Z0-9-]+\\.[a-zA-Z0-9-.]+$");
+            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex (Constants.Constants.EmailRegex);
             // Surrounding spaces pass the check; Save sends the trimmed value.
             return regex.IsMatch (Email.Trim ());
         }

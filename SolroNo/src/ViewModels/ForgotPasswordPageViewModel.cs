@@ -104,7 +104,7 @@ namespace SolroNo.ViewModels {
         /// one dot after the @. Spaces at either end are trimmed before matching.
         /// </summary>
         private bool ValidateEmail () {
-            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex ("^[a-zA-Z0-9_.+-]+@[a-zA-Z0-9-]+\\.[a-zA-Z0-9-.]+$");
+            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex (Constants.Constants.EmailRegex);
             return regex.IsMatch (Email.Trim ());
         }
     }
